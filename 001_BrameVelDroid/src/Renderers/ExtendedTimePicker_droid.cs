@@ -1,0 +1,77 @@
+using BrameVel.CustomRenderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using System;
+using APFE = BrameVel.CustomRenderers;
+using BrameVel.Droid.Renderers;
+using Android.OS;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Graphics.Drawables;
+
+[assembly: ExportRenderer(typeof(APFE.ExtendedTimePicker), typeof(ExtendedTimePicker_droid))]
+
+namespace BrameVel.Droid.Renderers
+{
+    public class ExtendedTimePicker_droid : TimePickerRenderer
+    {
+        private Utilities.ResourceHelper _resourceHelper = new Utilities.ResourceHelper();
+        public ExtendedTimePicker_droid(Android.Content.Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<TimePicker> e)
+        {
+            base.OnElementChanged(e);
+            // The renderer context must be an Activity, because TimePickerDialog below needs one.
+            Activity activity = (Activity)Context;
+            var context = Android.App.Application.Context;
+            var view = (APFE.ExtendedTimePicker)Element;
+            TimeSpan t = view.Time;
+            // hh\:mm gives two-digit hours and minutes, e.g. 9:05 becomes "09:05". The backslash
+            // escapes the colon in a TimeSpan format.
+            Control.Text = t.ToString(@"hh\:mm");
+            if (e.OldElement == null)
+            {
+                Control.Background = null;
+                Typeface tf = Typeface.CreateFromAsset(context.Assets, "Fonts/HelveticaNeueLTStd-LtCn_0.otf");
+                Control.Typeface = tf;
+                Control.SetTextColor(Android.Graphics.Color.Black);
+                if (view.IsCurvedCornersEnabled)
+                {
+                    GradientDrawable gradientBackground = new GradientDrawable();
+                    gradientBackground.SetShape(ShapeType.Rectangle);
+
+                    // Set background color, border width, and border color
+                    gradientBackground.SetColor(view.BackgroundColor.ToAndroid());
+                    gradientBackground.SetStroke(view.BorderWidth, view.BorderColor.ToAndroid());
+
+                    Control.SetBackground(gradientBackground);
+                }
+            }
+            Control.Click += (sender, evt) =>
+            {
+                AlertDialog.Builder builder = new AlertDialog.Builder(Context);
+
+                var pick = ((TimePicker)view).Time;
+                // Opens at the current Time in 24-hour mode (last argument true), whatever
+                // Is24HourFormat reports.
+                TimePickerDialog pickerDialog = new TimePickerDialog(activity, (s, args) =>
+                {
+                    // Seconds are reset to zero. Writing Time back updates the Forms element as
+                    // well as the text shown.
+                    var timeSelected = new TimeSpan(args.HourOfDay, args.Minute, 0);
+                    ((TimePicker)view).Time = timeSelected;
+                    Control.Text = timeSelected.ToString(@"hh\:mm");
+                }, pick.Hours, pick.Minutes, true);
+                // -2 and -1 are the Android negative and positive dialog button ids; these give
+                // them localized labels.
+                pickerDialog.SetButton(-2, _resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { });
+                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), (s, ev) => { });
+                pickerDialog.Show();
+            };
+        }
+    }
+}

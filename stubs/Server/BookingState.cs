@@ -19,7 +19,7 @@ namespace BrameVel.Server
 
     /// <summary>
     /// The server's whole state: read from the data file, then changed in memory by the panel's calls.
-    /// Every public method locks it, as Kestrel serves calls side by side.
+    /// Calls that read or change bookings or tokens lock it, as Kestrel serves calls side by side.
     /// </summary>
     public class BookingState
     {
@@ -102,6 +102,9 @@ namespace BrameVel.Server
             }
         }
 
+        /// <summary>
+        /// The panel is compatible when it is the app this server serves, at the lowest version or later.
+        /// </summary>
         public object CheckCompatibility(string consumerType, string version)
         {
             bool compatible = string.Equals(consumerType, Compatibility.ConsumerType, StringComparison.OrdinalIgnoreCase)
@@ -114,6 +117,9 @@ namespace BrameVel.Server
             };
         }
 
+        /// <summary>
+        /// Keeps an error report from the panel.
+        /// </summary>
         public void LogError(string errorMessage, string contextMessage, string stackTrace)
         {
             lock (this)
@@ -135,8 +141,14 @@ namespace BrameVel.Server
             }
         }
 
+        /// <summary>
+        /// A room by id, or null.
+        /// </summary>
         public Room Room(string resourceId) => Rooms.FirstOrDefault(r => r.ResourceId == resourceId);
 
+        /// <summary>
+        /// A property by id, or null.
+        /// </summary>
         public PropertyData Property(string propertyId) => Properties.FirstOrDefault(p => p.PropertyId == propertyId);
 
         /// <summary>
@@ -148,9 +160,12 @@ namespace BrameVel.Server
             return user == null ? new { IsAuthenticated = false, Message = "Invalid user name or password." } : ToUser(user);
         }
 
+        /// <summary>
+        /// The user with that id, as a one-element list (empty when unknown).
+        /// </summary>
         public List<object> UserDetail(string appUserId) => Users.Where(u => u.AppUserId == appUserId).Select(ToUser).ToList();
 
-        public object ToUser(UserData u)
+        private object ToUser(UserData u)
         {
             var rights = Rights(u);
             return new
@@ -162,12 +177,18 @@ namespace BrameVel.Server
 
         private List<string> Rights(UserData u) => Roles.Where(r => r.RoleId == u.RoleId).SelectMany(r => r.FunctionalityIds).ToList();
 
+        /// <summary>
+        /// The user groups of a role with their rights; none for an empty or unknown role.
+        /// </summary>
         public object RoleGroups(string roleId, string propertyId) => Roles.Where(r => r.RoleId == roleId).Select(r => new
         {
             r.UserGroupId, PropertyId = propertyId, r.RoleId,
             FunctionalityUserGroupList = r.FunctionalityIds.Select(f => new { FunctionalityUserGroupId = r.UserGroupId + ":" + f, FunctionalityId = f, r.UserGroupId })
         });
 
+        /// <summary>
+        /// Booking item statuses, each with its display name in the given language.
+        /// </summary>
         public object StatusList(string language) => Statuses.Select(s => new
         {
             s.BookingItemStatusId, IsActive = true, s.DisplayName, s.StatusName, s.AffectsAvailability, s.DisplayColour, s.TextColour, s.Sequence,
@@ -187,6 +208,9 @@ namespace BrameVel.Server
             }
         }
 
+        /// <summary>
+        /// One booking by id, unless cancelled.
+        /// </summary>
         public object MyBooking(string bookingId)
         {
             lock (this)
@@ -438,6 +462,9 @@ namespace BrameVel.Server
     /// </summary>
     public record LogEntry(string ErrorMessage, string ContextMessage, string StackTrace);
 
+    /// <summary>
+    /// The service account the panel signs in with at /token, and how long its tokens last.
+    /// </summary>
     public class ApiAccount
     {
         public string UserName { get; set; }
@@ -445,6 +472,9 @@ namespace BrameVel.Server
         public int TokenLifetimeSeconds { get; set; }
     }
 
+    /// <summary>
+    /// The app the server accepts and the lowest version of it.
+    /// </summary>
     public class Compatibility
     {
         public string ConsumerType { get; set; }
@@ -452,12 +482,18 @@ namespace BrameVel.Server
         public bool AllowApiConfiguration { get; set; }
     }
 
+    /// <summary>
+    /// A language the panel may be shown in.
+    /// </summary>
     public class Language
     {
         public string CountryId { get; set; }
         public string DisplayName { get; set; }
     }
 
+    /// <summary>
+    /// A building: its time zone offset, booking rules (BreSettings) and property settings.
+    /// </summary>
     public class PropertyData
     {
         public string PropertyId { get; set; }
@@ -486,6 +522,9 @@ namespace BrameVel.Server
         public List<FeatureIcon> FeatureIcons { get; set; }
     }
 
+    /// <summary>
+    /// A room feature, drawn from an image file or a Material glyph.
+    /// </summary>
     public class FeatureIcon
     {
         public string FeatureIconName { get; set; }
@@ -494,6 +533,9 @@ namespace BrameVel.Server
         public string ResourceFeatureMaterialIconName { get; set; }
     }
 
+    /// <summary>
+    /// A user with the plain password the server checks logins against.
+    /// </summary>
     public class UserData
     {
         public string AppUserId { get; set; }
@@ -505,6 +547,9 @@ namespace BrameVel.Server
         public string PrimaryPropertyId { get; set; }
     }
 
+    /// <summary>
+    /// A role and the functionality ids (rights) its user group grants.
+    /// </summary>
     public class RoleData
     {
         public string RoleId { get; set; }
@@ -512,6 +557,9 @@ namespace BrameVel.Server
         public List<string> FunctionalityIds { get; set; }
     }
 
+    /// <summary>
+    /// A booking item status, with its display name per language.
+    /// </summary>
     public class StatusData
     {
         public string BookingItemStatusId { get; set; }
@@ -553,6 +601,9 @@ namespace BrameVel.Server
         public bool IsLive => MeetingStatus == MeetingStatus.FutureBooking || MeetingStatus == MeetingStatus.Confirmed || MeetingStatus == MeetingStatus.InProgress;
     }
 
+    /// <summary>
+    /// Something ordered with a booking, such as catering.
+    /// </summary>
     public class AddOn
     {
         public string ResourceTypeName { get; set; }

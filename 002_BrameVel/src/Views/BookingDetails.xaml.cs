@@ -8,9 +8,10 @@ using BrameVel.Models;
 using BrameVel.ViewModels;
 using System.Timers;
 using System.Linq;
-using BrameVel.Utilities.Enums;
+using static BrameVel.Utilities.Enums;
 using BrameVel.Utilities;
 using Xamarin.Essentials;
+using Version = System.Version;
 
 namespace BrameVel.Views
 {

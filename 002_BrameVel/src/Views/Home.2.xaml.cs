@@ -1,6 +1,6 @@
 using BrameVel.Models.Booking;
 using BrameVel.Utilities;
-using BrameVel.Utilities.Enums;
+using static BrameVel.Utilities.Enums;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

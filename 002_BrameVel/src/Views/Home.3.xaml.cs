@@ -1,13 +1,10 @@
-using NFS.Common.Mobile.Helpers;
 using BrameVel.Views;
-using Rg.Plugins.Popup.Services;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BrameVel.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
         #region Private Methods
@@ -16,7 +13,7 @@ namespace BrameVel.Views
         /// no-op unless the state actually changes, so repeated checks never re-apply the same UI
         /// change.
         /// </summary>
-        async void ShowNotificationPopup()
+        async void DisplayMessage()
         {
             try
             {

@@ -3,85 +3,17 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrameVel.ViewModels;
 using BrameVel.Utilities;
-using BrameVel.Utilities.Types;
 using BrameVel.Models;
-using BrameVel.Resources.Localization;
 using Xamarin.Essentials;
-using BrameVel.Common.Repositories;
 namespace BrameVel.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        HomeViewModel homeViewModel;
-        View contentView;
-        bool firstLoad = true;
-        public HomeViewModel HomeViewModel { get => homeViewModel; set => homeViewModel = value; }
-        public Home()
-        {
-            InitializeComponent();
-
-            // The same view model instance backs both the bindings and the HomeViewModel property.
-            BindingContext = HomeViewModel = new HomeViewModel();
-
-            // Tells subscribers of "HOMEPAGE" that the home page is shown, with Shell.Current as
-            // the sender.
-            MessagingCenter.Send<object, string>(Shell.Current, "HOMEPAGE","SHOW");
-        }
-
-        protected override void OnDisappearing()
-        {
-        }
-
-        async void ListView_ItemSelected(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
-        {
-            // The cast sits outside the try, so a tapped item that is not a Meeting throws
-            // InvalidCastException here.
-            Meeting meeting = (Meeting)e.Item;
-            
-            try
-            {
-                await HomeViewModel.ShowConference(meeting);
-            }
-            catch (Exception ex)
-            {            
-            }    
-        }
         protected override bool OnBackButtonPressed()
         {
             // Returning true consumes the back button, so the panel cannot be left through the
             // hardware back key.
             return true;
-        }
-
-        protected async override void OnAppearing() 
-        {
-            base.OnAppearing();
-            try
-            {          
-                // Only the first appearance loads the full meeting list; each later return to the
-                // page refreshes just the current meeting.
-                if (firstLoad)
-                {
-                    // Cleared before the await, so a second OnAppearing that comes in during the
-                    // first load takes the refresh branch and does not load again.
-                    firstLoad = false;
-                    var allMeetings = await HomeViewModel.GetMeetings();
-                }
-                else
-                {
-                    var currentMeeting = await HomeViewModel.GetCurrentMeeting();
-                }
-            }
-            catch (Exception ex)
-            {
-              
-            }
-        }
-
-        public void SpinnerVisibility(bool visibility)
-        {
-            spinnerLoad.IsVisible = visibility; 
         }
 
         object StaticResource(string key)
@@ -173,7 +105,7 @@ namespace BrameVel.Views
                 var arrowImage = new Image
                 {
                     HorizontalOptions = LayoutOptions.End,
-                    Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("arrow")
+                    Source = (ImageSource)new Xamarin.Forms.ImageSourceConverter().ConvertFromInvariantString("arrow")
                 };
 
                 var titleRow = new StackLayout

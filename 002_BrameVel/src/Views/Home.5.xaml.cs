@@ -8,6 +8,11 @@ namespace BrameVel.Views
         private sealed partial class bf
         {
             /// <summary>
+            /// The elements whose resources FindResource searches, nearest first.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Each call builds a new cell with its own NameScope, so every row registers its own
             /// "ListTitle" name without clashing with other rows.
             /// </summary>

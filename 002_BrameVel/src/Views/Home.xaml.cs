@@ -12,6 +12,7 @@ using ZXing.Net.Mobile.Forms;
 
 using CommonServiceLocator;
 using BrameVel.Contracts;
+using Version = System.Version;
 
 namespace BrameVel.Views
 {
@@ -31,6 +32,8 @@ namespace BrameVel.Views
         public Home()
         {
             InitializeComponent();
+            lstBookings.ItemTemplate = CreateMeetingItemTemplate();
+            lstBookings1.ItemTemplate = new DataTemplate(() => new bf { parentValues = new object[] { this } }.LoadDataTemplate());
 
             _device = DependencyService.Get<IDevice>();
 

@@ -1,11 +1,55 @@
-using FFImageLoading.Svg.Forms;
+using System;
+using BrameVel.ViewModels;
+using CommonServiceLocator;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BrameVel.Views
 {
+    /// <summary>
+    /// The setup screen: API address, room, default user, language, kiosk mode and smart booking.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Settings : ContentPage
     {
+        /// <summary>
+        /// The admin settings view model.
+        /// </summary>
+        private AdminSettingsViewModel viewModel;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Settings"/> class.
+        /// </summary>
+        public Settings()
+        {
+            InitializeComponent();
+            lstSearch.ItemTemplate = CreateSearchItemTemplate();
+            viewModel = ServiceLocator.Current.GetInstance<AdminSettingsViewModel>();
+            BindingContext = viewModel;
+        }
+
+        /// <summary>
+        /// Stored values are loaded again on every appearance, as OnDisappearing stops the server
+        /// check that InitializePage starts.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.OnAppearing();
+            viewModel.InitializePage();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            viewModel.OnDisappearing();
+        }
+
+        private void Language_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            viewModel.LangugeSelectedChangedCommand.Execute(null);
+        }
+
         /// <summary>
         /// Builds the row template for the search results list: each cell shows "PropertyName -
         /// DisplayName" in white on a transparent background, highlighted when the bound item's

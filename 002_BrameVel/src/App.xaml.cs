@@ -12,6 +12,7 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific.AppCompat;
 using Application = Xamarin.Forms.Application;
 using Device = Xamarin.Forms.Device;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Essentials = Xamarin.Essentials;
 
 namespace BrameVel

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using BrameVel.Models;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Version = System.Version;
 
 namespace BrameVel.Controls
 {

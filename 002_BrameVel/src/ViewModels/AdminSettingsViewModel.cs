@@ -679,6 +679,7 @@ namespace BrameVel.ViewModels
                 // A null list leaves every stored panel setting unchanged.
                 if (settings != null)
                 {
+                    Shared.Instance.AppSettingsList = settings;
                     Application.Current.Properties["PanelAvailableColour"] = settings.FirstOrDefault(s => s.ControlId == "BrameVel_AvailableColor").Value;
                     Application.Current.Properties["PanelOccupiedColour"] = settings.FirstOrDefault(s => s.ControlId == "BrameVel_OccupiedColor").Value;
                     Application.Current.Properties["PanelBackground1Colour"] = settings.FirstOrDefault(s => s.ControlId == "BrameVel_Background1Color").Value;

@@ -11,6 +11,7 @@ namespace BrameVel.ViewModels
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using static BrameVel.Utilities.GeneralConstants;
+    using Version = System.Version;
 
     /// <summary>
     /// Base for every view model here: raises PropertyChanged for bound properties and holds the

@@ -1,6 +1,5 @@
 namespace BrameVel.ViewModels
 {
-    using FFImageLoading.Internals;
     using BrameVel.Services;
     using System;
 

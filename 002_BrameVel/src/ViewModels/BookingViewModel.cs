@@ -6,7 +6,7 @@ namespace BrameVel.ViewModels
     using BrameVel.Models.ResourceDetail;
     using BrameVel.Services;
     using BrameVel.Utilities;
-    using BrameVel.Utilities.Enums;
+    using static BrameVel.Utilities.Enums;
     using System;
     using System.Linq;
     using System.Threading.Tasks;

@@ -17,6 +17,7 @@ using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using static BrameVel.Utilities.Enums;
+using Version = System.Version;
 
 namespace BrameVel.ViewModels
 {
@@ -581,7 +582,7 @@ namespace BrameVel.ViewModels
                             // for every integration type.
                             if (Device.RuntimePlatform == Device.Android)
                             {
-                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Creston)
+                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Crestron)
                                 {
                                     var crestTouch = DependencyService.Get<ICrestLEDIntegration>();
                                     _ = crestTouch.InitCrestonSignal(1);
@@ -589,12 +590,12 @@ namespace BrameVel.ViewModels
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                                 else
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                             }
 
@@ -621,7 +622,7 @@ namespace BrameVel.ViewModels
 
                             if (Device.RuntimePlatform == Device.Android)
                             {
-                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Creston)
+                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Crestron)
                                 {
                                     var crestTouch = DependencyService.Get<ICrestLEDIntegration>();
                                     _ = crestTouch.InitCrestonSignal(1);
@@ -629,12 +630,12 @@ namespace BrameVel.ViewModels
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                                 else
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                             }
                         }
@@ -646,7 +647,7 @@ namespace BrameVel.ViewModels
 
                             if (Device.RuntimePlatform == Device.Android)
                             {
-                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Creston)
+                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Crestron)
                                 {
                                     var crestTouch = DependencyService.Get<ICrestLEDIntegration>();
                                     _ = crestTouch.InitCrestonSignal(1);
@@ -654,12 +655,12 @@ namespace BrameVel.ViewModels
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                                 else
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllRed();
+                                    pxl.AllRed();
                                 }
                             }
                         }
@@ -671,7 +672,7 @@ namespace BrameVel.ViewModels
 
                             if (Device.RuntimePlatform == Device.Android)
                             {
-                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Creston)
+                                if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.Crestron)
                                 {
                                     var crestTouch = DependencyService.Get<ICrestLEDIntegration>();
                                     // Signal 0 is sent for a free room, and signal 1 is sent in
@@ -681,12 +682,12 @@ namespace BrameVel.ViewModels
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllGreen();
+                                    pxl.AllGreen();
                                 }
                                 else
                                 {
                                     var pxl = DependencyService.Get<ILEDManager>();
-                                    _ = pxl.AllGreen();
+                                    pxl.AllGreen();
                                 }
                             }
                         }

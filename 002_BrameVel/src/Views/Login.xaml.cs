@@ -55,7 +55,7 @@ namespace BrameVel.Views
         /// parameterless one leaves ViewModel null, so Submit_Clicked would fail if the page were
         /// built through it.
         /// </summary>
-        public Login(PageEnum redirectTo, string bookingId, CallerAction fromAction = CallerAction.None) : this()
+        public Login(PageEnum redirectTo, string bookingId = null, CallerAction fromAction = CallerAction.None) : this()
         {
             ViewModel = ServiceLocator.Current.GetInstance<LoginViewModel>();
             _redirectToPage = redirectTo;

@@ -1,0 +1,24 @@
+using System.Threading.Tasks;
+
+namespace BrameVel.Services
+{
+    /// <summary>
+    /// Calls to the booking server's API.
+    /// </summary>
+    public interface IApiHelper
+    {
+        Task<T> GetJsonAsync<T>(string resourceUrl);
+
+        Task<bool> PostJsonAsync<T>(string postUrl, T payload);
+
+        Task<R> PostJsonAsync<T, R>(string postUrl, T payload);
+
+        Task<Models.Version> ValidateApiBaseUrlAndCompatibility(string baseURL, string AppName, string AppVersion);
+
+        Task<R> PostExceptionAsync<R>(string errorMessage, string contextMessage, string stackTrace);
+
+        Task<T> GetWebAppVersion<T>(string BaseURL);
+
+        Task<bool> CheckServerStatus(string BaseURL);
+    }
+}

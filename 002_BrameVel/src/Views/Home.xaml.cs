@@ -407,6 +407,9 @@ namespace BrameVel.Views
 
         private async Task BindResource()
         {
+            // The web app version is held in memory only, so a restarted panel reads it again
+            // before the settings, colours and QR code that depend on it.
+            await viewModel.GetWebAppVersion(Shared.Instance.ApiUrl);
             await viewModel.GetAppSettings();
             logo.Refresh();
             // Resource details are fetched only when they are not already cached in

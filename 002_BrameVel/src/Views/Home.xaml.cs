@@ -12,6 +12,7 @@ using ZXing.Net.Mobile.Forms;
 
 using CommonServiceLocator;
 using BrameVel.Contracts;
+using Version = System.Version;
 
 namespace BrameVel.Views
 {
@@ -31,6 +32,8 @@ namespace BrameVel.Views
         public Home()
         {
             InitializeComponent();
+            lstBookings.ItemTemplate = CreateMeetingItemTemplate();
+            lstBookings1.ItemTemplate = new DataTemplate(() => new bf { parentValues = new object[] { this } }.LoadDataTemplate());
 
             _device = DependencyService.Get<IDevice>();
 
@@ -404,6 +407,9 @@ namespace BrameVel.Views
 
         private async Task BindResource()
         {
+            // The web app version is held in memory only, so a restarted panel reads it again
+            // before the settings, colours and QR code that depend on it.
+            await viewModel.GetWebAppVersion(Shared.Instance.ApiUrl);
             await viewModel.GetAppSettings();
             logo.Refresh();
             // Resource details are fetched only when they are not already cached in

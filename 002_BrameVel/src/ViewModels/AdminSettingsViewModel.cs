@@ -29,12 +29,12 @@ namespace BrameVel.ViewModels
         string smartText;
         bool _smartBookingModeStatus;
         string overlayMessage;
-        bool isResourceLayoutVisible;
+        bool isResourceLayoutVisible = true;
         bool isSearchVisible;
         string searchText;
         bool isSearchEnabled;
-        bool isLogoutVisible;
-        bool isHomeVisible;
+        bool isLogoutVisible = true;
+        bool isHomeVisible = true;
         bool isUsernameLayoutVisible;
         BrameVel.Models.Version versionResponse;
         ObservableCollection<Resource> searchResources;

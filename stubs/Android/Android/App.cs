@@ -1,0 +1,283 @@
+// Stands in for Android's activities, dialogs and activity manager (Android.App).
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using StandIn;
+
+namespace Android.App
+{
+    /// <summary>
+    /// A screen of the app. The stand-in system (StandIn.ActivityThread) creates it and runs its lifecycle on the main thread.
+    /// </summary>
+    public class Activity : Context
+    {
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnPause()
+        {
+        }
+
+        /// <summary>
+        /// Back with nothing else to go back to: the activity finishes.
+        /// </summary>
+        public virtual void OnBackPressed()
+        {
+            Finish();
+        }
+
+        public void Finish()
+        {
+            ActivityThread.Finish(this);
+        }
+
+        /// <summary>
+        /// Pins the app to the screen (kiosk mode).
+        /// </summary>
+        public void StartLockTask()
+        {
+            ((ActivityManager)GetSystemService(ActivityService)).LockTaskModeState = LockTaskMode.Locked;
+        }
+
+        public void StopLockTask()
+        {
+            ((ActivityManager)GetSystemService(ActivityService)).LockTaskModeState = LockTaskMode.None;
+        }
+
+        internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
+
+        internal void PerformResume() => OnResume();
+
+        internal void PerformPause() => OnPause();
+    }
+
+    /// <summary>
+    /// An activity's entry in the app's manifest.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public ConfigChanges ConfigurationChanges { get; set; }
+        public bool Exported { get; set; }
+        public string Icon { get; set; }
+        public string Label { get; set; }
+        public LaunchMode LaunchMode { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public string Theme { get; set; }
+    }
+
+    /// <summary>
+    /// The running app.
+    /// </summary>
+    public class Application : Context
+    {
+        /// <summary>
+        /// The app's own context, there before any activity.
+        /// </summary>
+        public static Context Context { get; } = new Application();
+    }
+
+    public enum LockTaskMode
+    {
+        None = 0,
+        Locked = 1,
+        Pinned = 2,
+    }
+
+    /// <summary>
+    /// The system's activity manager; it keeps whether the app is in lock task (kiosk) mode.
+    /// </summary>
+    public class ActivityManager : Java.Lang.Object
+    {
+        internal ActivityManager()
+        {
+        }
+
+        public bool IsInLockTaskMode => LockTaskModeState != LockTaskMode.None;
+
+        public LockTaskMode LockTaskModeState { get; internal set; }
+    }
+
+    /// <summary>
+    /// A window over the current activity; the one shown is StandIn.ActivityThread.Dialog.
+    /// </summary>
+    public class Dialog : Java.Lang.Object
+    {
+        public Dialog(Context context)
+        {
+            Context = context;
+        }
+
+        public Context Context { get; }
+
+        public bool IsShowing => ActivityThread.Dialog == this;
+
+        public virtual void Show()
+        {
+            ActivityThread.Dialog = this;
+        }
+
+        public void Dismiss()
+        {
+            if (IsShowing)
+            {
+                ActivityThread.Dialog = null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A dialog with a title, optional single-choice rows and buttons (-1 positive, -2 negative).
+    /// </summary>
+    public class AlertDialog : Dialog
+    {
+        private readonly Dictionary<int, string> buttons = new Dictionary<int, string>();
+        private readonly Dictionary<int, EventHandler<DialogClickEventArgs>> handlers = new Dictionary<int, EventHandler<DialogClickEventArgs>>();
+        private EventHandler<DialogClickEventArgs> itemHandler;
+
+        protected AlertDialog(Context context) : base(context)
+        {
+        }
+
+        public string Title { get; private set; }
+
+        public string[] Items { get; private set; }
+
+        public int CheckedItem { get; private set; }
+
+        /// <summary>
+        /// The buttons' texts by button id.
+        /// </summary>
+        public IReadOnlyDictionary<int, string> Buttons => buttons;
+
+        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            buttons[whichButton] = text;
+            handlers[whichButton] = handler;
+        }
+
+        /// <summary>
+        /// The user's click on a row (0 up), which checks it, or on a button, which closes the dialog.
+        /// </summary>
+        public virtual void Click(int which)
+        {
+            if (which >= 0)
+            {
+                CheckedItem = which;
+                itemHandler(this, new DialogClickEventArgs(which));
+                return;
+            }
+            handlers[which](this, new DialogClickEventArgs(which));
+            Dismiss();
+        }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly AlertDialog dialog;
+
+            public Builder(Context context)
+            {
+                dialog = new AlertDialog(context);
+            }
+
+            public Builder SetTitle(string title)
+            {
+                dialog.Title = title;
+                return this;
+            }
+
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
+            {
+                dialog.Items = items;
+                dialog.CheckedItem = checkedItem;
+                dialog.itemHandler = handler;
+                return this;
+            }
+
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                dialog.SetButton(-2, text, handler);
+                return this;
+            }
+
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                dialog.SetButton(-1, text, handler);
+                return this;
+            }
+
+            public AlertDialog Create()
+            {
+                return dialog;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A dialog picking an hour and minute; its positive button sets the time, as from Android 8 on.
+    /// </summary>
+    public class TimePickerDialog : AlertDialog
+    {
+        private readonly EventHandler<TimeSetEventArgs> callBack;
+
+        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context)
+        {
+            this.callBack = callBack;
+            UpdateTime(hourOfDay, minute);
+        }
+
+        public int HourOfDay { get; private set; }
+
+        public int Minute { get; private set; }
+
+        /// <summary>
+        /// The user's turning of the dials.
+        /// </summary>
+        public void UpdateTime(int hourOfDay, int minute)
+        {
+            HourOfDay = hourOfDay;
+            Minute = minute;
+        }
+
+        public override void Click(int which)
+        {
+            if (which == -1)
+            {
+                callBack(this, new TimeSetEventArgs(HourOfDay, Minute));
+            }
+            base.Click(which);
+        }
+
+        public class TimeSetEventArgs : EventArgs
+        {
+            public TimeSetEventArgs(int hourOfDay, int minute)
+            {
+                HourOfDay = hourOfDay;
+                Minute = minute;
+            }
+
+            public int HourOfDay { get; }
+
+            public int Minute { get; }
+        }
+    }
+}
+
+namespace Android.App.AppSearch
+{
+    /// <summary>
+    /// The system's search index (its namespace is imported, nothing in it is called).
+    /// </summary>
+    public class AppSearchManager : Java.Lang.Object
+    {
+    }
+}

@@ -78,6 +78,30 @@ namespace StandIn
             }
         }
 
+        /// <summary>
+        /// Cancels the question, as back does: an alert answers false, an action sheet null, and a
+        /// dialog closes; false if none is shown.
+        /// </summary>
+        public static bool Cancel()
+        {
+            switch (Question)
+            {
+                case AlertArguments alert:
+                    alerts.Remove(alert);
+                    alert.SetResult(false);
+                    return true;
+                case ActionSheetArguments sheet:
+                    alerts.Remove(sheet);
+                    sheet.SetResult(null);
+                    return true;
+                case Dialog dialog:
+                    dialog.Dismiss();
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
         internal static void Load(Xamarin.Forms.Application application, Activity activity)
         {
             Screen.application = application;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Net.Http;
 using System.Reflection;
 using BrameVel.Services;
-using BrameVel.Contracts.Models;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Crashes;
 

@@ -173,7 +173,7 @@ namespace StandIn
                 {
                     return true;
                 }
-                Thread.Sleep(10);
+                Thread.Sleep(1);
             }
             return false;
         }

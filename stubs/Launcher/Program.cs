@@ -25,7 +25,7 @@ namespace StandIn.Launcher
         public const string EndMarker = "--END--";
 
         private static readonly TimeSpan Settle = TimeSpan.FromMilliseconds(200);
-        private static readonly TimeSpan Cap = TimeSpan.FromSeconds(10);
+        private static readonly TimeSpan Cap = TimeSpan.FromSeconds(5);
 
         private static readonly string[] Help =
         {
@@ -55,6 +55,8 @@ namespace StandIn.Launcher
                 .First(type => type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             MainThread.Start();
             Launch();
+            MainThread.WaitForIdle(Settle, Cap);
+            Print(null, false);
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {
@@ -83,18 +85,17 @@ namespace StandIn.Launcher
         }
 
         /// <summary>
-        /// Starts the app's launcher activity, as a tap on its icon does, and waits until it shows a page.
+        /// Starts the app's launcher activity, as a tap on its icon does, and waits until it shows a
+        /// page (the idle wait follows).
         /// </summary>
         private static void Launch()
         {
             MainThread.Post(() => Android.App.Application.Context.StartActivity(new Intent(Android.App.Application.Context, launcherActivity)));
             var started = System.Diagnostics.Stopwatch.StartNew();
-            while (MainThread.Invoke(() => Screen.Page == null || ActivityThread.Current == null) && started.Elapsed < TimeSpan.FromSeconds(30))
+            while (MainThread.Invoke(() => Screen.Page == null) && started.Elapsed < TimeSpan.FromSeconds(30))
             {
                 System.Threading.Thread.Sleep(50);
             }
-            MainThread.WaitForIdle(Settle, Cap);
-            Print(null, false);
         }
 
         private static void Print(string error, bool help)
@@ -139,18 +140,11 @@ namespace StandIn.Launcher
                     return null;
                 case "sleep":
                     return MainThread.Invoke(() => Act(() => ActivityThread.Pause()));
+                case "resume" when MainThread.Invoke(() => ActivityThread.Current == null):
+                    Launch();
+                    return null;
                 case "resume":
-                    return MainThread.Invoke(() => Act(() =>
-                    {
-                        if (ActivityThread.Current == null)
-                        {
-                            Android.App.Application.Context.StartActivity(new Intent(Android.App.Application.Context, launcherActivity));
-                        }
-                        else
-                        {
-                            ActivityThread.Resume();
-                        }
-                    }));
+                    return MainThread.Invoke(() => Act(() => ActivityThread.Resume()));
                 case "back":
                     return MainThread.Invoke(() => Act(() =>
                     {
@@ -200,7 +194,7 @@ namespace StandIn.Launcher
 
         public ScreenText()
         {
-            if (ActivityThread.Current != null && Screen.Root != null)
+            if (Screen.Root != null)
             {
                 Walk(Screen.Root, false);
             }
@@ -209,7 +203,7 @@ namespace StandIn.Launcher
         public string Render()
         {
             var text = new StringBuilder();
-            var page = ActivityThread.Current == null ? null : Screen.Page;
+            var page = Screen.Page;
             text.AppendLine(page == null ? "page none \"\"" : "page " + page.GetType().Name + " " + Program.Quote(page.Title));
             text.Append(lines);
             switch (Screen.Question)

@@ -24,14 +24,15 @@ namespace StandIn
         private static Activity activity;
 
         /// <summary>
-        /// The page at the root of the screen: the top modal page, or else the main page.
+        /// The page at the root of the screen: the top modal page, or else the main page; null while
+        /// no activity shows the application.
         /// </summary>
-        public static Page Root => shown.FirstOrDefault();
+        public static Page Root => ActivityThread.Current == activity ? shown.FirstOrDefault() : null;
 
         /// <summary>
         /// The innermost page shown (a navigation page's current page).
         /// </summary>
-        public static Page Page => shown.LastOrDefault();
+        public static Page Page => ActivityThread.Current == activity ? shown.LastOrDefault() : null;
 
         /// <summary>
         /// What waits for the user's answer: the last alert (AlertArguments) or action sheet
@@ -104,6 +105,11 @@ namespace StandIn
 
         internal static void Load(Xamarin.Forms.Application application, Activity activity)
         {
+            if (Screen.activity != null)
+            {
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(Screen.activity, Page.AlertSignalName);
+                MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Screen.activity, Page.ActionSheetSignalName);
+            }
             Screen.application = application;
             Screen.activity = activity;
             shown = new List<Page>();

@@ -227,6 +227,8 @@ namespace StandIn.Launcher
             }
             string[] signals = { "off", "green", "red", "blue" };
             text.AppendLine("led - " + Program.Quote(signals[PanelLed.Signal + 1]));
+            var manager = (ActivityManager)Android.App.Application.Context.GetSystemService(Context.ActivityService);
+            text.AppendLine("locktask - " + Program.Quote(manager.IsInLockTaskMode ? "on" : "off"));
             return text.ToString();
         }
 

@@ -445,7 +445,7 @@ namespace StandIn.Launcher
                     kind = "field";
                     extras += " placeholder " + Program.Quote((input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder) + ((input as Entry)?.IsPassword == true ? " password" : "")
                         + (input.IsFocused ? " focused" : "");
-                    return input.Text;
+                    return (input as Entry)?.IsPassword == true ? new string('\u2022', input.Text?.Length ?? 0) : input.Text;
                 case Switch toggle:
                     kind = "switch";
                     return toggle.IsToggled ? "on" : "off";

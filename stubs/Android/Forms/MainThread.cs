@@ -24,7 +24,7 @@ namespace StandIn
         /// <summary>
         /// Runs after each piece of work, as Android lays out and draws after each message.
         /// </summary>
-        public static event Action Idle;
+        internal static event Action Idle;
 
         /// <summary>
         /// The device's clock for timers: time since start, plus what <see cref="Advance"/> added.

@@ -1134,6 +1134,8 @@ namespace BrameVel.ViewModels
                 {
                     Application.Current.Properties.Remove("DefaultUserId");
                 }
+                // Through the setter, so the id it caches goes too and the removal is saved.
+                Shared.Instance.DefaultUserId = null;
             }
         }
 

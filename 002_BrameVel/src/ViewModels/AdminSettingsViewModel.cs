@@ -1130,6 +1130,7 @@ namespace BrameVel.ViewModels
                 IsUsernameLayoutVisible = false;
                 RemoveDefaultUser = true;
                 Shared.Instance.DefaultUser = null;
+                OnPropertyChanged("DefaultUserName");
                 if (Application.Current.Properties.ContainsKey("DefaultUserId"))
                 {
                     Application.Current.Properties.Remove("DefaultUserId");

@@ -21,7 +21,7 @@ namespace BrameVel.Tests
         }
 
         /// <summary>Job 2: an invalid address gets its alert, an unreachable one the connection overlay,
-        /// and a server that does not support this app version a warning and no languages.</summary>
+        /// and a server that does not support this app version a warning, no languages and a refused Save.</summary>
         [Fact]
         public void CheckRefusesBadAddressesAndWarnsOnAnUnsupportedVersion()
         {
@@ -39,6 +39,7 @@ namespace BrameVel.Tests
             Assert.Contains("text lblWarningMessage \"RoomPanel_Android 0.9 is not supported", screen);
             Assert.DoesNotContain("pickerLanguage", screen);
             Assert.DoesNotContain("lblOverlayMsg", screen);
+            Assert.Contains("alert - \"Alert\" message \"RoomPanel_Android 0.9 is not supported", panel.Do("tap btnSave"));
             File.Delete(device);
         }
 

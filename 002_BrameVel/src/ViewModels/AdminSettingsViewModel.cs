@@ -1130,10 +1130,13 @@ namespace BrameVel.ViewModels
                 IsUsernameLayoutVisible = false;
                 RemoveDefaultUser = true;
                 Shared.Instance.DefaultUser = null;
+                OnPropertyChanged("DefaultUserName");
                 if (Application.Current.Properties.ContainsKey("DefaultUserId"))
                 {
                     Application.Current.Properties.Remove("DefaultUserId");
                 }
+                // Through the setter, so the id it caches goes too and the removal is saved.
+                Shared.Instance.DefaultUserId = null;
             }
         }
 

@@ -18,7 +18,7 @@ namespace BrameVel.Tests
     /// </summary>
     public sealed class Panel : IDisposable
     {
-        private readonly WebApplication server;
+        private WebApplication server;
         private readonly string device;
         private Process launcher;
 
@@ -66,6 +66,16 @@ namespace BrameVel.Tests
             }
             Do("tap btnSave");
             return Do("answer Yes");
+        }
+
+        /// <summary>Stops the server stand-in, as when the server or the network is lost.</summary>
+        public void StopServer() => server.StopAsync().GetAwaiter().GetResult();
+
+        /// <summary>Starts a fresh server stand-in (its own data, not State) on the same address.</summary>
+        public void StartServer()
+        {
+            server = BookingServer.Build(new[] { "--urls", ServerUrl });
+            server.StartAsync().GetAwaiter().GetResult();
         }
 
         /// <summary>Ends the app's process and starts it again on the same device.</summary>

@@ -152,11 +152,11 @@ namespace BrameVel.Server
         public PropertyData Property(string propertyId) => Properties.FirstOrDefault(p => p.PropertyId == propertyId);
 
         /// <summary>
-        /// The user's reply to a login: the password arrives as the app's Cryptography.Encrypt of it.
+        /// The user's reply to a login by user name or e-mail address: the password arrives as the app's Cryptography.Encrypt of it.
         /// </summary>
         public object Login(string userName, string encryptedPassword)
         {
-            var user = Users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase) && Cryptography.Encrypt(u.Password) == encryptedPassword);
+            var user = Users.FirstOrDefault(u => (string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase) || string.Equals(u.EmailAddress, userName, StringComparison.OrdinalIgnoreCase)) && Cryptography.Encrypt(u.Password) == encryptedPassword);
             return user == null ? new { IsAuthenticated = false, Message = "Invalid user name or password." } : ToUser(user);
         }
 

@@ -215,10 +215,6 @@ namespace BrameVel.ViewModels
                     }
 
                     BookingDetails = booking;
-
-                    // The bound property is set on the UI thread because this code resumes off it
-                    // after ConfigureAwait(false).
-                    Device.BeginInvokeOnMainThread(() => { Booking = booking; });
                 }
                 else
                 {

@@ -272,6 +272,10 @@ namespace BrameVel.Views
                             }
                         }
 
+                        // The booking is bound once ShowDetails is known, so the attendee and
+                        // add-on lists are drawn with it.
+                        bookingViewModel.Booking = responce;
+
                         // Finished and NoShow bookings leave every action layout hidden. An
                         // unrecognised status shows an internal error alert, and that alert is not
                         // awaited.

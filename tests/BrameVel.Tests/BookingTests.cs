@@ -86,13 +86,17 @@ namespace BrameVel.Tests
             Assert.Equal(MeetingStatus.Finished, booking.MeetingStatus);
         }
 
-        /// <summary>Job 9 rules: a booking whose check-in window has not opened offers no check-in.</summary>
+        /// <summary>Job 9 rules: the host signs in to a booking whose check-in window has not opened: its details, no check-in.</summary>
         [Fact]
         public void CheckInNotOfferedBeforeItsWindow()
         {
             using var panel = new Panel();
-            panel.SetUpRoom("Board Room", "panel", "Panel#2024");
-            var screen = panel.Do("row lstBookings = Team stand-up");
+            panel.SetUpRoom();
+            panel.Do("row lstBookings = Team stand-up");
+            panel.Do("type userName = booker");
+            panel.Do("type password = Booker#2024");
+            var screen = panel.Do("tap Submit");
+            Assert.Contains("Vic Viewer", screen);
             Assert.Contains("btnCancelOnly", screen);
             Assert.DoesNotContain("btnCheckIn", screen);
         }
@@ -112,6 +116,8 @@ namespace BrameVel.Tests
             Assert.Equal(end.AddMinutes(15), current.EndTime);
 
             panel.Do("tap home");
+            Move(panel, "BK-1003", 60, 90);
+            panel.Do("refresh lstBookings");
             panel.Do("row lstBookings = Client presentation");
             Assert.Contains("alert - ", panel.Do("tap btnCancelOnly"));
             Assert.Contains("bookingRef \"BK-1003\"", panel.Do("answer OK"));

@@ -96,6 +96,8 @@ namespace BrameVel.Tests
                 StandardOutputEncoding = Encoding.UTF8,
             };
             start.Environment["BRAMEVEL_DATA"] = DataFolder;
+            // The panel hangs in its property's time zone, +01:00 in the server's data.
+            start.Environment["TZ"] = "Etc/GMT-1";
             if (device != null)
             {
                 start.Environment["BRAMEVEL_DEVICE"] = device;

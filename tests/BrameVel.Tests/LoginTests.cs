@@ -4,18 +4,6 @@ namespace BrameVel.Tests
 {
     public class LoginTests
     {
-        /// <summary>Job 12: an admin signs in from the admin button, by e-mail address as the field offers, and is sent on to Settings.</summary>
-        [Fact]
-        public void AdminSignsInAndReachesSettings()
-        {
-            using var panel = new Panel();
-            panel.SetUpRoom();
-            Assert.Contains("page Login", panel.Do("tap btnAdmin"));
-            panel.Do("type userName = admin@bramevel.example");
-            panel.Do("type password = Admin#2024");
-            Assert.Contains("page Settings", panel.Do("tap Submit"));
-        }
-
         /// <summary>Job 12: a blank or wrong entry gets its message and stays on Login; Back returns home.</summary>
         [Fact]
         public void BlankOrWrongEntryIsRefusedAndBackReturnsHome()

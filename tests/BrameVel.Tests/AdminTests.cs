@@ -13,17 +13,21 @@ namespace BrameVel.Tests
             return panel.Do("tap Submit");
         }
 
-        /// <summary>Job 13: the admin button leads an admin through login to Settings.</summary>
+        /// <summary>Jobs 3 and 13: a room set up with a default user opens Home; the admin button leads an admin
+        /// through login to Settings, which shows the room and the default user.</summary>
         [Fact]
         public void AdminOpensSettings()
         {
             using var panel = new Panel();
-            panel.SetUpRoom(userName: "panel", password: "Panel#2024");
+            var home = panel.SetUpRoom(userName: "panel", password: "Panel#2024");
+            Assert.Contains("page Home", home);
+            Assert.Contains("text resourceNameLabel \"Board Room\"", home);
 
             Assert.Contains("page Login", panel.Do("tap btnAdmin"));
             var screen = SignIn(panel);
             Assert.Contains("page Settings", screen);
             Assert.Contains("text lblResource \"Board Room\"", screen);
+            Assert.Contains("text lblDefaultUser \"Room Panel\"", screen);
         }
 
         /// <summary>Job 13: a user without the admin right gets the not-admin alert and stays off Settings.</summary>

@@ -43,19 +43,7 @@ namespace BrameVel.Tests
             File.Delete(device);
         }
 
-        /// <summary>Job 3: a room picked with a default user is saved; Home shows that room and Settings the user.</summary>
-        [Fact]
-        public void SetUpRoomWithDefaultUser()
-        {
-            using var panel = new Panel();
-            var home = panel.SetUpRoom("Executive Suite", "panel", "Panel#2024");
-            Assert.Contains("page Home", home);
-            Assert.Contains("text resourceNameLabel \"Executive Suite\"", home);
-
-            Assert.Contains("text lblDefaultUser \"Room Panel\"", AdminTests.SignIn(panel));
-        }
-
-        /// <summary>Job 3: Remove clears the default user at once, and it stays gone when another room is saved.</summary>
+        /// <summary>Job 3: Remove clears the default user at once (its row goes), and it stays gone when another room is saved.</summary>
         [Fact]
         public void RemoveClearsTheDefaultUser()
         {
@@ -64,13 +52,15 @@ namespace BrameVel.Tests
             AdminTests.SignIn(panel);
 
             panel.Do("tap btnRemoveUser");
-            Assert.Contains("text lblDefaultUser \"\"", panel.Do("answer OK"));
+            Assert.DoesNotContain("lblDefaultUser", panel.Do("answer OK"));
             panel.Do("type txtSearch = Executive");
             panel.Do("tap btnSearch");
             panel.Do("row lstSearch = Executive Suite");
             panel.Do("tap btnSave");
             Assert.Contains("Executive Suite", panel.Do("answer Yes"));
-            Assert.Contains("text lblDefaultUser \"\"", panel.Do("tap btnAdmin"));
+            var screen = panel.Do("tap btnAdmin");
+            Assert.Contains("page Settings", screen);
+            Assert.DoesNotContain("lblDefaultUser", screen);
         }
 
         /// <summary>Job 3: search needs three characters; a half-filled or wrong default user gets its alert and nothing is saved.</summary>

@@ -315,7 +315,7 @@ namespace BrameVel.ViewModels
 
         public bool IsUsernameLayoutVisible
         {
-            get { return isUsernameLayoutVisible = false; }
+            get { return isUsernameLayoutVisible; }
             set
             {
                 isUsernameLayoutVisible = value;
@@ -1130,7 +1130,6 @@ namespace BrameVel.ViewModels
                 IsUsernameLayoutVisible = false;
                 RemoveDefaultUser = true;
                 Shared.Instance.DefaultUser = null;
-                OnPropertyChanged("DefaultUserName");
                 if (Application.Current.Properties.ContainsKey("DefaultUserId"))
                 {
                     Application.Current.Properties.Remove("DefaultUserId");

@@ -1,3 +1,4 @@
+using FFImageLoading.Svg.Forms;
 using System;
 using BrameVel.ViewModels;
 using CommonServiceLocator;

@@ -1,11 +1,11 @@
-// Stands in for Android's activity thread: it runs the app's activities and shows their dialogs.
+// Stands in for Android's activity thread: it runs the app's activities.
 using System;
 using Android.App;
 
 namespace StandIn
 {
     /// <summary>
-    /// The system side of the activities: the one on screen, the dialog over it, and the lifecycle
+    /// The system side of the activities: the one on screen and the lifecycle
     /// calls the system makes (each on the main thread, as the caller ensures).
     /// </summary>
     public static class ActivityThread
@@ -14,11 +14,6 @@ namespace StandIn
         /// The activity on screen, or null before the first start and after it finishes.
         /// </summary>
         public static Activity Current { get; private set; }
-
-        /// <summary>
-        /// The dialog shown over the current activity, or null.
-        /// </summary>
-        public static Dialog Dialog { get; internal set; }
 
         /// <summary>
         /// The app goes to the background (the screen sleeps, or another app comes up).
@@ -40,7 +35,6 @@ namespace StandIn
         {
             var activity = (Activity)Activator.CreateInstance(type);
             Current?.PerformPause();
-            Dialog = null;
             Current = activity;
             activity.PerformCreate(null);
             activity.PerformResume();
@@ -51,7 +45,6 @@ namespace StandIn
             if (Current == activity)
             {
                 activity.PerformPause();
-                Dialog = null;
                 Current = null;
             }
         }

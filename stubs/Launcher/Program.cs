@@ -32,10 +32,10 @@ namespace StandIn.Launcher
             "tap <target>                 tap a button, a tappable element, a field or a list row (by its text)",
             "row <list> = <n or text>     tap row n (from 0) of a list, or the row showing that text",
             "type <target> = <text>       type the text into a field (it replaces what is there)",
-            "pick <target> = <item>       pick an item in a picker, a time (hh:mm) or a date (yyyy-MM-dd)",
-            "toggle <target>              toggle a switch or check box",
+            "pick <target> = <item>       pick an item in a picker",
+            "toggle <target>              toggle a switch",
             "refresh <list>               pull the list down to refresh it",
-            "answer <button>              answer the alert, action sheet or dialog shown",
+            "answer <button>              answer the alert shown",
             "back                         the device's back button",
             "sleep / resume               the app goes to the background / comes back",
             "wait <seconds>               the device's clock runs ahead: due timers fire, their work finishes",
@@ -212,18 +212,6 @@ namespace StandIn.Launcher
                     text.AppendLine("alert - " + Program.Quote(alert.Title) + " message " + Program.Quote(alert.Message)
                         + " buttons " + JsonConvert.SerializeObject(new[] { alert.Accept, alert.Cancel }.Where(b => b != null)));
                     break;
-                case ActionSheetArguments sheet:
-                    text.AppendLine("sheet - " + Program.Quote(sheet.Title)
-                        + " buttons " + JsonConvert.SerializeObject(new[] { sheet.Destruction }.Concat(sheet.Buttons).Concat(new[] { sheet.Cancel }).Where(b => b != null)));
-                    break;
-                case TimePickerDialog time:
-                    text.AppendLine("dialog - " + Program.Quote(time.Title) + " time " + Program.Quote($"{time.HourOfDay:00}:{time.Minute:00}")
-                        + " buttons " + JsonConvert.SerializeObject(time.Buttons.OrderBy(b => b.Key).Select(b => b.Value)));
-                    break;
-                case AlertDialog dialog:
-                    text.AppendLine("dialog - " + Program.Quote(dialog.Title) + " items " + JsonConvert.SerializeObject(dialog.Items ?? new string[0])
-                        + " checked " + dialog.CheckedItem + " buttons " + JsonConvert.SerializeObject(dialog.Buttons.OrderBy(b => b.Key).Select(b => b.Value)));
-                    break;
             }
             string[] signals = { "off", "green", "red", "blue" };
             text.AppendLine("led - " + Program.Quote(signals[PanelLed.Signal + 1]));
@@ -256,9 +244,6 @@ namespace StandIn.Launcher
                 case "toggle" when element is Switch toggle:
                     toggle.IsToggled = !toggle.IsToggled;
                     return null;
-                case "toggle" when element is CheckBox check:
-                    check.IsChecked = !check.IsChecked;
-                    return null;
                 case "refresh" when element is ListView list && list.IsPullToRefreshEnabled:
                     ((IListViewController)list).SendRefreshing();
                     return null;
@@ -276,28 +261,11 @@ namespace StandIn.Launcher
                     input.Text = input.MaxLength < value.Length ? value.Substring(0, input.MaxLength) : value;
                     return null;
                 case "pick" when element is Picker picker:
-                    if (Click(picker))
-                    {
-                        return Choose(value, value);
-                    }
                     if (!picker.Items.Contains(value))
                     {
                         return "the picker has no item " + Program.Quote(value);
                     }
                     picker.SelectedIndex = picker.Items.IndexOf(value);
-                    return null;
-                case "pick" when element is TimePicker timePicker:
-                    var time = TimeSpan.ParseExact(value, @"h\:mm", CultureInfo.InvariantCulture);
-                    if (Click(timePicker) && Screen.Question is TimePickerDialog dialog)
-                    {
-                        dialog.UpdateTime(time.Hours, time.Minutes);
-                        dialog.Click(-1);
-                        return null;
-                    }
-                    timePicker.Time = time;
-                    return null;
-                case "pick" when element is DatePicker datePicker:
-                    datePicker.Date = DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                     return null;
                 default:
                     return "cannot " + verb + " " + Program.Quote(target) + " (" + element.GetType().Name + ")";
@@ -316,17 +284,14 @@ namespace StandIn.Launcher
                     case Button button:
                         ((IButtonController)button).SendClicked();
                         return null;
-                    case ImageButton imageButton:
-                        ((IButtonController)imageButton).SendClicked();
-                        return null;
                     case Switch toggle:
                         toggle.IsToggled = !toggle.IsToggled;
                         return null;
                     case InputView input:
                         Focus(input);
                         return null;
-                    case VisualElement picker when picker is Picker || picker is TimePicker || picker is DatePicker:
-                        return Click(picker) ? null : "a picker opens no dialog here; use pick";
+                    case Picker _:
+                        return "a picker opens no dialog here; use pick";
                     case Cell cell when cell.Parent is ListView list:
                         var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
                         list.NotifyRowTapped(cells.IndexOf(cell), cell);
@@ -340,31 +305,6 @@ namespace StandIn.Launcher
                 }
             }
             return "nothing takes a tap at " + Program.Quote(shown.First(s => s.Element == element).Text);
-        }
-
-        /// <summary>
-        /// A touch on the element's native control, if its renderer listens for one.
-        /// </summary>
-        private static bool Click(VisualElement element)
-        {
-            var control = Screen.RendererOf(element)?.GetType().GetProperty("Control")?.GetValue(Screen.RendererOf(element)) as Android.Views.View;
-            return control != null && control.PerformClick();
-        }
-
-        /// <summary>
-        /// Picks the row in the dialog the touch opened, then its positive button.
-        /// </summary>
-        private static string Choose(string row, string target)
-        {
-            if (!(Screen.Question is AlertDialog dialog) || !Screen.Answer(row))
-            {
-                return "the dialog has no item " + Program.Quote(target);
-            }
-            if (dialog.IsShowing && dialog.Buttons.ContainsKey(-1))
-            {
-                dialog.Click(-1);
-            }
-            return null;
         }
 
         private static void Focus(VisualElement element)
@@ -449,31 +389,17 @@ namespace StandIn.Launcher
                 case Switch toggle:
                     kind = "switch";
                     return toggle.IsToggled ? "on" : "off";
-                case CheckBox check:
-                    kind = "check";
-                    return check.IsChecked ? "on" : "off";
                 case Picker picker:
                     kind = "picker";
                     extras += " title " + Program.Quote(picker.Title) + " items " + JsonConvert.SerializeObject(picker.Items);
                     return picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "";
-                case TimePicker time:
-                    kind = "time";
-                    return time.Time.ToString(@"hh\:mm");
-                case DatePicker date:
-                    kind = "date";
-                    return date.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 case Slider slider:
                     kind = "slider";
                     return slider.Value.ToString(CultureInfo.InvariantCulture);
-                case ActivityIndicator busy when busy.IsRunning:
-                    kind = "busy";
-                    return "";
                 case ListView list:
                     kind = "list";
                     extras += list.IsRefreshing ? " refreshing" : "";
                     return list.Header as string;
-                case TextCell cell:
-                    return cell.Text + (string.IsNullOrEmpty(cell.Detail) ? "" : " | " + cell.Detail);
                 case VisualElement image when image.GetType().GetProperty("Source")?.GetValue(image) is ImageSource source:
                     kind = "image";
                     extras += image is View tappable && tappable.GestureRecognizers.OfType<TapGestureRecognizer>().Any() ? " tap" : "";
@@ -499,7 +425,7 @@ namespace StandIn.Launcher
                     return;
                 }
                 string text = Describe(element, out string kind, out _);
-                if ((kind == "text" || kind == "button" || element is TextCell) && !string.IsNullOrEmpty(text))
+                if ((kind == "text" || kind == "button") && !string.IsNullOrEmpty(text))
                 {
                     texts.Add(text);
                 }

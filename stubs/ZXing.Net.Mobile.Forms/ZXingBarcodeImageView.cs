@@ -34,24 +34,17 @@ namespace ZXing.Net.Mobile.Forms
             set => SetValue(BarcodeOptionsProperty, value);
         }
 
-        /// <summary>
-        /// The drawn code as a 24-bit bitmap file, or null while there is no value.
-        /// </summary>
-        public byte[] Bitmap { get; private set; }
-
         private static void Redraw(BindableObject bindable, object oldValue, object newValue)
         {
             var view = (ZXingBarcodeImageView)bindable;
             if (string.IsNullOrEmpty(view.BarcodeValue))
             {
-                view.Bitmap = null;
                 view.Source = null;
                 return;
             }
             var writer = new BarcodeWriterPixelData { Format = view.BarcodeFormat, Options = view.BarcodeOptions ?? new EncodingOptions { Width = 100, Height = 100 } };
             var pixels = writer.Write(view.BarcodeValue);
             byte[] bitmap = ToBitmap(pixels.Pixels, pixels.Width, pixels.Height);
-            view.Bitmap = bitmap;
             view.Source = ImageSource.FromStream(() => new MemoryStream(bitmap));
         }
 

@@ -90,7 +90,6 @@ namespace Android.App
     {
         None = 0,
         Locked = 1,
-        Pinned = 2,
     }
 
     /// <summary>
@@ -108,30 +107,17 @@ namespace Android.App
     }
 
     /// <summary>
-    /// A window over the current activity; the one shown is StandIn.ActivityThread.Dialog.
+    /// A window over the current activity. No page here opens one (only the renderers of the
+    /// picker controls, which no page shows), so the stand-in screen does not show it.
     /// </summary>
     public class Dialog : Java.Lang.Object
     {
         public Dialog(Context context)
         {
-            Context = context;
         }
-
-        public Context Context { get; }
-
-        public bool IsShowing => ActivityThread.Dialog == this;
 
         public virtual void Show()
         {
-            ActivityThread.Dialog = this;
-        }
-
-        public void Dismiss()
-        {
-            if (IsShowing)
-            {
-                ActivityThread.Dialog = null;
-            }
         }
     }
 
@@ -140,44 +126,12 @@ namespace Android.App
     /// </summary>
     public class AlertDialog : Dialog
     {
-        private readonly Dictionary<int, string> buttons = new Dictionary<int, string>();
-        private readonly Dictionary<int, EventHandler<DialogClickEventArgs>> handlers = new Dictionary<int, EventHandler<DialogClickEventArgs>>();
-        private EventHandler<DialogClickEventArgs> itemHandler;
-
         protected AlertDialog(Context context) : base(context)
         {
         }
 
-        public string Title { get; private set; }
-
-        public string[] Items { get; private set; }
-
-        public int CheckedItem { get; private set; }
-
-        /// <summary>
-        /// The buttons' texts by button id.
-        /// </summary>
-        public IReadOnlyDictionary<int, string> Buttons => buttons;
-
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
         {
-            buttons[whichButton] = text;
-            handlers[whichButton] = handler;
-        }
-
-        /// <summary>
-        /// The user's click on a row (0 up), which checks it, or on a button, which closes the dialog.
-        /// </summary>
-        public virtual void Click(int which)
-        {
-            if (which >= 0)
-            {
-                CheckedItem = which;
-                itemHandler(this, new DialogClickEventArgs(which));
-                return;
-            }
-            handlers[which](this, new DialogClickEventArgs(which));
-            Dismiss();
         }
 
         public class Builder : Java.Lang.Object
@@ -189,31 +143,13 @@ namespace Android.App
                 dialog = new AlertDialog(context);
             }
 
-            public Builder SetTitle(string title)
-            {
-                dialog.Title = title;
-                return this;
-            }
+            public Builder SetTitle(string title) => this;
 
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.Items = items;
-                dialog.CheckedItem = checkedItem;
-                dialog.itemHandler = handler;
-                return this;
-            }
+            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.SetButton(-2, text, handler);
-                return this;
-            }
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.SetButton(-1, text, handler);
-                return this;
-            }
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
 
             public AlertDialog Create()
             {
@@ -223,48 +159,16 @@ namespace Android.App
     }
 
     /// <summary>
-    /// A dialog picking an hour and minute; its positive button sets the time, as from Android 8 on.
+    /// A dialog picking an hour and minute.
     /// </summary>
     public class TimePickerDialog : AlertDialog
     {
-        private readonly EventHandler<TimeSetEventArgs> callBack;
-
         public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
-            this.callBack = callBack;
-            UpdateTime(hourOfDay, minute);
-        }
-
-        public int HourOfDay { get; private set; }
-
-        public int Minute { get; private set; }
-
-        /// <summary>
-        /// The user's turning of the dials.
-        /// </summary>
-        public void UpdateTime(int hourOfDay, int minute)
-        {
-            HourOfDay = hourOfDay;
-            Minute = minute;
-        }
-
-        public override void Click(int which)
-        {
-            if (which == -1)
-            {
-                callBack(this, new TimeSetEventArgs(HourOfDay, Minute));
-            }
-            base.Click(which);
         }
 
         public class TimeSetEventArgs : EventArgs
         {
-            public TimeSetEventArgs(int hourOfDay, int minute)
-            {
-                HourOfDay = hourOfDay;
-                Minute = minute;
-            }
-
             public int HourOfDay { get; }
 
             public int Minute { get; }

@@ -59,13 +59,10 @@ namespace Android.Content
             Component = type;
         }
 
-        public ActivityFlags Flags { get; private set; }
-
         internal Type Component { get; }
 
         public Intent AddFlags(ActivityFlags flags)
         {
-            Flags |= flags;
             return this;
         }
     }
@@ -88,11 +85,6 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
-        {
-            Which = which;
-        }
-
         /// <summary>
         /// The row clicked, or the button (-1 positive, -2 negative).
         /// </summary>

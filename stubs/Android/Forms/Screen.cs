@@ -12,12 +12,12 @@ namespace StandIn
     /// <summary>
     /// What the app shows, followed after each piece of main-thread work: the shown pages get
     /// Appearing and Disappearing, are laid out at the screen's size, and their elements are made
-    /// live, with the registered renderers created and given their elements. Alerts and action
-    /// sheets are held until answered. Use it on the main thread.
+    /// live, with the registered renderers created and given their elements. Alerts are held until
+    /// answered. Use it on the main thread.
     /// </summary>
     public static class Screen
     {
-        private static readonly List<object> alerts = new List<object>();
+        private static readonly List<AlertArguments> alerts = new List<AlertArguments>();
         private static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
         private static List<Page> shown = new List<Page>();
         private static Xamarin.Forms.Application application;
@@ -35,19 +35,12 @@ namespace StandIn
         public static Page Page => ActivityThread.Current == activity ? shown.LastOrDefault() : null;
 
         /// <summary>
-        /// What waits for the user's answer: the last alert (AlertArguments) or action sheet
-        /// (ActionSheetArguments) shown, or else the native dialog over the activity, or null.
+        /// What waits for the user's answer: the last alert shown, or null.
         /// </summary>
-        public static object Question => alerts.Count > 0 ? alerts[alerts.Count - 1] : ActivityThread.Dialog;
+        public static AlertArguments Question => alerts.LastOrDefault();
 
         /// <summary>
-        /// The renderer created for the element, or null.
-        /// </summary>
-        public static IVisualElementRenderer RendererOf(VisualElement element) =>
-            renderers.TryGetValue(element, out var renderer) ? renderer : null;
-
-        /// <summary>
-        /// Answers the question with the button (or row) of that text; false if it has none.
+        /// Answers the question with the button of that text; false if it has none.
         /// </summary>
         public static bool Answer(string button)
         {
@@ -57,31 +50,13 @@ namespace StandIn
                     alerts.Remove(alert);
                     alert.SetResult(button == alert.Accept);
                     return true;
-                case ActionSheetArguments sheet when sheet.Buttons.Contains(button) || button == sheet.Cancel || button == sheet.Destruction:
-                    alerts.Remove(sheet);
-                    sheet.SetResult(button);
-                    return true;
-                case AlertDialog dialog:
-                    int row = dialog.Items == null ? -1 : System.Array.IndexOf(dialog.Items, button);
-                    if (row >= 0)
-                    {
-                        dialog.Click(row);
-                        return true;
-                    }
-                    foreach (var pair in dialog.Buttons.Where(pair => pair.Value == button))
-                    {
-                        dialog.Click(pair.Key);
-                        return true;
-                    }
-                    return false;
                 default:
                     return false;
             }
         }
 
         /// <summary>
-        /// Cancels the question, as back does: an alert answers false, an action sheet null, and a
-        /// dialog closes; false if none is shown.
+        /// Cancels the question, as back does: an alert answers false; false if none is shown.
         /// </summary>
         public static bool Cancel()
         {
@@ -90,13 +65,6 @@ namespace StandIn
                 case AlertArguments alert:
                     alerts.Remove(alert);
                     alert.SetResult(false);
-                    return true;
-                case ActionSheetArguments sheet:
-                    alerts.Remove(sheet);
-                    sheet.SetResult(null);
-                    return true;
-                case Dialog dialog:
-                    dialog.Dismiss();
                     return true;
                 default:
                     return false;
@@ -108,14 +76,12 @@ namespace StandIn
             if (Screen.activity != null)
             {
                 MessagingCenter.Unsubscribe<Page, AlertArguments>(Screen.activity, Page.AlertSignalName);
-                MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Screen.activity, Page.ActionSheetSignalName);
             }
             Screen.application = application;
             Screen.activity = activity;
             shown = new List<Page>();
             alerts.Clear();
             MessagingCenter.Subscribe<Page, AlertArguments>(activity, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(activity, Page.ActionSheetSignalName, (page, sheet) => alerts.Add(sheet));
             MainThread.Idle -= Update;
             MainThread.Idle += Update;
             Update();

@@ -136,7 +136,7 @@ namespace BrameVel.Tests
             panel.Do("tap btnExtend");
             Assert.Contains("Encountered unexpected error", panel.Do("tap plusExtend"));
 
-            current.EndTime = DateTime.Today.AddDays(1).AddMinutes(-15).ToUniversalTime();
+            current.EndTime = (DateTime.UtcNow + panel.Offset).Date.AddDays(1).AddMinutes(-15) - panel.Offset;
             panel.Do("tap btnhome");
             panel.Do("refresh lstBookings");
             panel.Do("tap btnExtend");

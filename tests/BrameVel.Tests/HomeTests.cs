@@ -18,9 +18,6 @@ namespace BrameVel.Tests
 
         private static BookingData Booking(Panel panel, string reference) => panel.State.Bookings.First(b => b.ReferenceNumber == reference);
 
-        /// <summary>Moves "Team stand-up" to start in two minutes, so it is still today's near the property's midnight.</summary>
-        private static void StandUpSoon(Panel panel) => Booking(panel, "BK-1002").StartTime = DateTime.UtcNow.AddMinutes(2);
-
         /// <summary>Job 6: name, date, QR code, icons and status on Home; the Crestron LED follows; pull-to-refresh and the timer refresh it.</summary>
         [Fact]
         public void HomeShowsRoomStatusAndRefreshes()
@@ -28,7 +25,7 @@ namespace BrameVel.Tests
             using var panel = new Panel(Profile("\"ProDVX\"", "\"Crestron\""));
             string home = panel.SetUpRoom();
             Assert.Contains("resourceNameLabel \"Board Room\"", home);
-            Assert.Contains("lblToday \"" + DateTime.Now.ToString("dd MMM, yyyy") + "\"", home);
+            Assert.Contains("lblToday \"" + (DateTime.UtcNow + panel.Offset).ToString("dd MMM, yyyy") + "\"", home);
             Assert.Contains("image barCode", home);
             Assert.Contains("/api/Image/FeatureIcons/projector.svg", home);
             Assert.Contains("Ilbltext \"ROOM AVAILABLE\"", home);
@@ -79,7 +76,6 @@ namespace BrameVel.Tests
         public void UpcomingBookingOpensAfterLogin()
         {
             using var panel = new Panel();
-            StandUpSoon(panel);
             string home = panel.SetUpRoom();
             Assert.Contains("Team stand-up", home);
             Assert.DoesNotContain("Design review", home);
@@ -97,7 +93,6 @@ namespace BrameVel.Tests
         public void UpcomingBookingOpensForDefaultUser()
         {
             using var panel = new Panel();
-            StandUpSoon(panel);
             panel.SetUpRoom("Board Room", "panel", "Panel#2024");
             Assert.Contains("BookingReferenceNoValue \"BK-1002\"", panel.Do("row lstBookings = Team stand-up"));
         }
@@ -138,7 +133,6 @@ namespace BrameVel.Tests
         public void FailedCallIsReportedAndLogsOut()
         {
             using var panel = new Panel();
-            StandUpSoon(panel);
             panel.SetUpRoom();
             panel.Do("row lstBookings = Team stand-up");
             panel.Do("type userName = booker");

@@ -14,7 +14,9 @@ namespace BrameVel.Tests
 {
     /// <summary>
     /// A panel as a user meets it: the server stand-in in this process and the app started by the
-    /// launcher (SplashActivity through the Android stand-in) on a fresh device data folder.
+    /// launcher (SplashActivity through the Android stand-in) on a fresh device data folder. The panel
+    /// and its property share a whole-hour time zone in which it is near midday now, so today's
+    /// bookings and the day's limits hold whatever the hour the tests run at.
     /// </summary>
     public sealed class Panel : IDisposable
     {
@@ -24,8 +26,8 @@ namespace BrameVel.Tests
 
         public Panel(string device = null)
         {
-            server = BookingServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
-            server.StartAsync().GetAwaiter().GetResult();
+            Offset = TimeSpan.FromHours(12 - DateTime.UtcNow.Hour);
+            server = Serve("http://127.0.0.1:0");
             ServerUrl = server.Urls.First();
             State = server.Services.GetRequiredService<BookingState>();
             DataFolder = Directory.CreateTempSubdirectory("bramevel-").FullName;
@@ -34,6 +36,9 @@ namespace BrameVel.Tests
         }
 
         public string ServerUrl { get; }
+
+        /// <summary>The panel's and its property's offset from UTC.</summary>
+        public TimeSpan Offset { get; }
 
         public BookingState State { get; }
 
@@ -72,10 +77,16 @@ namespace BrameVel.Tests
         public void StopServer() => server.StopAsync().GetAwaiter().GetResult();
 
         /// <summary>Starts a fresh server stand-in (its own data, not State) on the same address.</summary>
-        public void StartServer()
+        public void StartServer() => server = Serve(ServerUrl);
+
+        /// <summary>Starts a server stand-in whose property lies in the panel's time zone.</summary>
+        private WebApplication Serve(string url)
         {
-            server = BookingServer.Build(new[] { "--urls", ServerUrl });
-            server.StartAsync().GetAwaiter().GetResult();
+            var started = BookingServer.Build(new[] { "--urls", url });
+            string zone = (Offset < TimeSpan.Zero ? "-" : "+") + Offset.ToString(@"hh\:mm");
+            started.Services.GetRequiredService<BookingState>().Properties.ForEach(p => p.TimeZoneGMT = zone);
+            started.StartAsync().GetAwaiter().GetResult();
+            return started;
         }
 
         /// <summary>Ends the app's process and starts it again on the same device.</summary>
@@ -96,8 +107,8 @@ namespace BrameVel.Tests
                 StandardOutputEncoding = Encoding.UTF8,
             };
             start.Environment["BRAMEVEL_DATA"] = DataFolder;
-            // The panel hangs in its property's time zone, +01:00 in the server's data.
-            start.Environment["TZ"] = "Etc/GMT-1";
+            // Etc/GMT zones count west of Greenwich as positive.
+            start.Environment["TZ"] = "Etc/GMT" + (Offset < TimeSpan.Zero ? "+" : "-") + Math.Abs(Offset.Hours);
             if (device != null)
             {
                 start.Environment["BRAMEVEL_DEVICE"] = device;

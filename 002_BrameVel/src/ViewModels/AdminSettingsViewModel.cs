@@ -622,28 +622,12 @@ namespace BrameVel.ViewModels
         }
 
         /// <summary>
-        /// The password is encrypted before sending; on success the role and primary property are
-        /// kept and the user id is returned, otherwise null.
+        /// Signs the entered user in; the user id on success, otherwise null.
         /// </summary>
         public async Task<string> ValidateUser()
         {
-            IsBusy = true;
-            const string url = "/api/Account/Login";
-            var info = new
-            {
-                userName = UserName,
-                password = Cryptography.Encrypt(Password),
-                isRememberMe = false
-            };
-            var response = await _apiHelper.PostJsonAsync<object, User>(url, info).ConfigureAwait(false);
-            IsBusy = false;
-            if (response != null && response.IsAuthenticated)
-            {
-                Application.Current.Properties["RoleId"] = response.RoleId;
-                Application.Current.Properties["PrimaryPropertyId"] = response.PrimaryPropertyId;
-                return response.AppUserId;
-            }
-            return null;
+            var response = await SignIn(UserName, Password).ConfigureAwait(false);
+            return response?.AppUserId;
         }
 
         /// <summary>

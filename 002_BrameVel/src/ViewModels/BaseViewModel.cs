@@ -199,6 +199,31 @@ namespace BrameVel.ViewModels
             DisplayAlertMessageText = errorMessage;
             await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(title, errorMessage, cancel);
         }
+        /// <summary>
+        /// The password is encrypted before sending; on success the role and primary property are
+        /// kept for the rights lookup and the user is returned, otherwise null.
+        /// </summary>
+        public async Task<User> SignIn(string userName, string password)
+        {
+            IsBusy = true;
+            const string url = "/api/Account/Login";
+            var info = new
+            {
+                userName,
+                password = Cryptography.Encrypt(password),
+                isRememberMe = false
+            };
+            var response = await _apiHelper.PostJsonAsync<object, User>(url, info).ConfigureAwait(false);
+            IsBusy = false;
+            if (response != null && response.IsAuthenticated)
+            {
+                Application.Current.Properties["RoleId"] = response.RoleId;
+                Application.Current.Properties["PrimaryPropertyId"] = response.PrimaryPropertyId;
+                return response;
+            }
+            return null;
+        }
+
         public async Task<bool> GetUserRoles()
         {
             IsSmartBookButtonEnabled = false;

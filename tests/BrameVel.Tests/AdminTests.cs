@@ -68,5 +68,25 @@ namespace BrameVel.Tests
             Assert.Contains("page Home", panel.Do("wait 20"));
             Assert.Contains("page Login", panel.Do("tap btnAdmin"));
         }
+
+        /// <summary>Job 14: Book and a booking's row each restart the session timeout, so it counts from the latest tap.</summary>
+        [Fact]
+        public void SessionTimeoutCountsFromTheLatestTap()
+        {
+            using var panel = new Panel();
+            panel.SetUpRoom();
+            foreach (string tap in new[] { "tap btnSmartBook", "row lstBookings = Team stand-up" })
+            {
+                panel.Do(tap);
+                panel.Do("tap Back");
+                panel.Do("wait 200");
+                panel.Do(tap);
+                panel.Do("type userName = booker");
+                panel.Do("type password = Booker#2024");
+                panel.Do("tap Submit");
+                Assert.DoesNotContain("page Home", panel.Do("wait 110"));
+                Assert.Contains("page Home", panel.Do("wait 200"));
+            }
+        }
     }
 }

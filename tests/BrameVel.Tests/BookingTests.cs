@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using BrameVel.Server;
 using Xunit;
 
@@ -101,6 +102,25 @@ namespace BrameVel.Tests
             Assert.DoesNotContain("btnCheckIn", screen);
         }
 
+        /// <summary>Job 9 rules: a booking whose window opens while its host signs in offers check-in, also when the
+        /// server leaves the check-in buttons setting empty.</summary>
+        [Fact]
+        public void CheckInOfferedWithoutTheButtonsSetting()
+        {
+            using var panel = new Panel();
+            panel.State.MobileSettings["BrameVel_ShowCheckInCheckOutExtendButtons"] = "";
+            panel.SetUpRoom();
+            var booking = panel.State.Bookings.First(b => b.ReferenceNumber == "BK-1002");
+            booking.StartTime = DateTime.UtcNow.AddSeconds(20);
+            booking.EndTime = booking.StartTime.AddMinutes(30);
+            panel.Do("refresh lstBookings");
+            panel.Do("row lstBookings = Team stand-up");
+            panel.Do("type userName = booker");
+            panel.Do("type password = Booker#2024");
+            Thread.Sleep(booking.StartTime.AddSeconds(1) - DateTime.UtcNow);
+            Assert.Contains("btnCheckIn", panel.Do("tap Submit"));
+        }
+
         /// <summary>Job 10: the current meeting is extended by a step from Home, then an upcoming one cancelled after confirming.</summary>
         [Fact]
         public void ExtendCurrentMeetingAndCancelUpcoming()
@@ -124,7 +144,8 @@ namespace BrameVel.Tests
             Assert.Equal(MeetingStatus.Cancelled, panel.State.Bookings.First(b => b.ReferenceNumber == "BK-1003").MeetingStatus);
         }
 
-        /// <summary>Job 10 rules: the end is not stepped into the next booking nor past the day's limit.</summary>
+        /// <summary>Job 10 rules: the end is not stepped into the next booking, whether it starts at the end or within
+        /// the step, nor past the day's limit.</summary>
         [Fact]
         public void ExtendRefusesConflictAndDayLimit()
         {
@@ -132,6 +153,12 @@ namespace BrameVel.Tests
             panel.SetUpRoom("Board Room", "panel", "Panel#2024");
             var current = Move(panel, "BK-1002", -5, 25, MeetingStatus.InProgress);
             Move(panel, "BK-1003", 25, 55);
+            panel.Do("refresh lstBookings");
+            panel.Do("tap btnExtend");
+            Assert.Contains("Encountered unexpected error", panel.Do("tap plusExtend"));
+
+            Move(panel, "BK-1003", 30, 60);
+            panel.Do("tap btnhome");
             panel.Do("refresh lstBookings");
             panel.Do("tap btnExtend");
             Assert.Contains("Encountered unexpected error", panel.Do("tap plusExtend"));

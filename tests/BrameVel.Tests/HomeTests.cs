@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BrameVel.Server;
 using Xunit;
 
@@ -113,6 +114,25 @@ namespace BrameVel.Tests
             Assert.Contains("/api/Image/FeatureIcons/projector.svg", info);
         }
 
+        /// <summary>Job 6 rules: a booking refresh that fails ends its refreshing, and a panel started while its room
+        /// could not be read still refreshes its bookings.</summary>
+        [Fact]
+        public void HomeKeepsRefreshingAfterAFailedLoad()
+        {
+            using var panel = new Panel();
+            string zone = panel.State.Properties[0].TimeZoneGMT;
+            panel.State.Properties.ForEach(p => p.TimeZoneGMT = "");
+            Assert.DoesNotContain(" refreshing", panel.SetUpRoom());
+
+            panel.State.Properties.ForEach(p => p.TimeZoneGMT = zone);
+            var room = panel.State.Rooms.First(r => r.DisplayName == "Board Room");
+            panel.State.Rooms.Remove(room);
+            panel.Restart();
+            panel.State.Rooms.Add(room);
+            Booking(panel, "BK-1002").StartTime = DateTime.UtcNow.AddMinutes(-5);
+            Assert.Contains("lblTitle \"Team stand-up\"", panel.Do("wait 95"));
+        }
+
         /// <summary>Job 16: with the server gone the banner shows the connection message; it clears when the server is back.</summary>
         [Fact]
         public void ServerLostShowsBannerUntilBack()
@@ -128,12 +148,21 @@ namespace BrameVel.Tests
             Assert.Contains("Ilbltext \"ROOM AVAILABLE\"", home);
         }
 
-        /// <summary>Job 17: a failed call is reported to the server's error log and logs the signed-in user out.</summary>
+        /// <summary>Job 17: a server that keeps refusing the panel's token ends in the error alert; a failed call is
+        /// reported to the server's error log and logs the signed-in user out.</summary>
         [Fact]
         public void FailedCallIsReportedAndLogsOut()
         {
             using var panel = new Panel();
+            panel.State.ApiAccount.TokenLifetimeSeconds = 1;
             panel.SetUpRoom();
+            string password = panel.State.ApiAccount.Password;
+            panel.State.ApiAccount.Password = "Changed#2024";
+            Thread.Sleep(1500);
+            Assert.Contains("alert - \"Error\"", panel.Do("refresh lstBookings"));
+            panel.Do("answer Ok");
+            panel.State.ApiAccount.Password = password;
+
             panel.Do("row lstBookings = Team stand-up");
             panel.Do("type userName = booker");
             panel.Do("type password = Booker#2024");

@@ -35,7 +35,7 @@ namespace BrameVel.Services
 			_device = DependencyService.Get<IDevice>(DependencyFetchTarget.GlobalInstance);
 		}
 
-		public async Task<T> GetJsonAsync<T>(string resourceUrl)
+		public async Task<T> GetJsonAsync<T>(string resourceUrl, bool autoRetry = true)
 		{
 			T responseObject = default(T);
 			try
@@ -55,12 +55,12 @@ namespace BrameVel.Services
 							HandleNoResponse(response);
 						}
 					}
-					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					else if (autoRetry && response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 					{
-						// On 401 a new token is fetched and the whole call is repeated. The repeat
-						// goes through GetHttpClient again, with no count limit.
+						// On 401 a new token is fetched and the whole call is repeated once. A 401
+						// on the repeat is handled like any other failure status.
 						await GetToken();
-						return await GetJsonAsync<T>(resourceUrl);
+						return await GetJsonAsync<T>(resourceUrl, false);
 					}
 					else
 					{
@@ -75,7 +75,7 @@ namespace BrameVel.Services
 			// Stays default(T) after an empty body, a failure status or an exception.
 			return (responseObject);
 		}
-		public async Task<bool> PostJsonAsync<T>(string postUrl, T payload)
+		public async Task<bool> PostJsonAsync<T>(string postUrl, T payload, bool autoRetry = true)
 		{
 			try
 			{
@@ -90,12 +90,12 @@ namespace BrameVel.Services
 					}
 					else
 					{
-						if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+						if (autoRetry && response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 						{
 							await GetToken();
 							// Same 401 handling as GetJsonAsync: fetch a new token, then repeat
-							// the same post.
-							return await PostJsonAsync<T>(postUrl, payload);
+							// the same post once.
+							return await PostJsonAsync<T>(postUrl, payload, false);
 						}
 						else
 						{
@@ -111,7 +111,7 @@ namespace BrameVel.Services
 			return false;
 		}
 
-		public async Task<R> PostJsonAsync<T, R>(string postUrl, T payload)
+		public async Task<R> PostJsonAsync<T, R>(string postUrl, T payload, bool autoRetry = true)
 		{
 			R responseObject = default(R);
 			try
@@ -135,10 +135,10 @@ namespace BrameVel.Services
 							HandleNoResponse(response);
 						}
 					}
-					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					else if (autoRetry && response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 					{
 						await GetToken();
-						return await PostJsonAsync<T, R>(postUrl, payload);
+						return await PostJsonAsync<T, R>(postUrl, payload, false);
 					}
 					else
 					{
@@ -184,7 +184,7 @@ namespace BrameVel.Services
 					{
 						await GetToken();
 						// With autoRetry false, a 401 is handled like any other failure status.
-						return await PostHttpAsync<R>(resourceUrl, payload, true);
+						return await PostHttpAsync<R>(resourceUrl, payload, false);
 					}
 					else
 					{
@@ -219,7 +219,7 @@ namespace BrameVel.Services
 					else if (autoRetry && response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 					{
 						await GetToken();
-						return await PostHttpAsync<bool>(resourceUrl, payload, true);
+						return await PostHttpAsync(resourceUrl, payload, false);
 					}
 					else
 					{
@@ -370,7 +370,7 @@ namespace BrameVel.Services
 		/// Posts an error report to the server. Every exception is swallowed, so a failed report
 		/// never reaches HandleError and never triggers another report.
 		/// </summary>
-		public async Task<R> PostExceptionAsync<R>(string errorMessage, string contextMessage, string stackTrace)
+		public async Task<R> PostExceptionAsync<R>(string errorMessage, string contextMessage, string stackTrace, bool autoRetry = true)
 		{
 
 			R responseObject = default(R);
@@ -392,11 +392,11 @@ namespace BrameVel.Services
 						// Unlike the other calls, the body is deserialized without an empty check.
 						responseObject = JsonConvert.DeserializeObject<R>(postresponse);
 					}
-					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					else if (autoRetry && response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 					{
 						await GetToken();
-						// On 401 a new token is fetched and the report is sent again.
-						return await PostExceptionAsync<R>(errorMessage, contextMessage, stackTrace);
+						// On 401 a new token is fetched and the report is sent once more.
+						return await PostExceptionAsync<R>(errorMessage, contextMessage, stackTrace, false);
 					}
 				}
 			}
@@ -428,7 +428,7 @@ namespace BrameVel.Services
 
 					try
 					{
-						HttpResponseMessage response = await client.GetAsync(BaseURL + "/api/Diagnostics/GetVersionInfo");
+						HttpResponseMessage response = await client.GetAsync(BaseURL + "/api/Diagnostics/GetVersionInfo", cts.Token);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);

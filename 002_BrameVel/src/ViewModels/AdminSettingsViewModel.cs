@@ -591,7 +591,7 @@ namespace BrameVel.ViewModels
             // then room name.
             if (this.SearchText.Trim().Length > 2)
             {
-                var results = await this.SearchResource(this.SearchText.Trim());
+                var results = await this.SearchResource(this.SearchText.Trim()) ?? new List<Resource>();
                 this.SearchResources = new ObservableCollection<Resource>(results.OrderBy(r => r.PropertyName).ThenBy(r => r.DisplayName));
                 this.IsSearchVisible = true;
             }
@@ -645,7 +645,7 @@ namespace BrameVel.ViewModels
 
         /// <summary>
         /// Loads panel colours, logo, QR code and button display settings from the server into
-        /// persisted application properties; it returns true whether or not loading succeeded.
+        /// persisted application properties; it returns false when loading failed.
         /// </summary>
         public async Task<bool> GetAppSettings()
         {
@@ -691,8 +691,11 @@ namespace BrameVel.ViewModels
                 IsBusy = false;
                 var theme = new Default();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Crashes.TrackError(ex);
+                IsBusy = false;
+                return false;
             }
             return true;
         }
@@ -808,9 +811,8 @@ namespace BrameVel.ViewModels
                         }
 
                         // True when exactly one of user name and password is filled in; both empty
-                        // is allowed and means no default login is set, because two empty or null
-                        // values compare equal and skip this alert.
-                        if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && UserName != Password)
+                        // or null is allowed and means no default login is set.
+                        if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
                         {
                             await DisplayAlertMessage(MessageConstants.Alert_Heading, MessageConstants.Admin_Incomplete_Credential, MessageConstants.Alert_OK);
                             return;
@@ -916,7 +918,7 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
-                    if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && UserName != Password)
+                    if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
                     {
                         await DisplayAlertMessage(MessageConstants.Alert_Heading, MessageConstants.Admin_Incomplete_Credential, MessageConstants.Alert_OK);
                         return;
@@ -1011,6 +1013,7 @@ namespace BrameVel.ViewModels
                 TimeSpan.FromSeconds(240 - DateTime.Now.Second),
                 () =>
                 {
+                    checkServerStatusTimer?.Stop();
                     checkServerStatusTimer = new ExtendedTimer(
                         TimeSpan.FromSeconds(Shared.Instance.RefreshFrequencySeconds),
                             () =>

@@ -99,9 +99,8 @@ namespace BrameVel.ViewModels
         {
             get
             {
-                // Throws if read before a value is set, since the field starts as null and is
-                // upper-cased on every read.
-                return _resourceTypeLabel.ToUpperInvariant();
+                // Upper-cased on every read; null until a value is set.
+                return _resourceTypeLabel?.ToUpperInvariant();
             }
             set
             {

@@ -115,8 +115,7 @@ namespace BrameVel.ViewModels
 
         public async Task<Booking> GetBookingDetails()
         {
-            // Stays an empty Booking if an exception is caught, so callers get a blank object on
-            // failure but null when the server returns no bookings.
+            // Callers get null when the server returns no bookings or an exception is caught.
             Booking BookingDetails = new Booking();
             try
             {
@@ -153,8 +152,8 @@ namespace BrameVel.ViewModels
 
                     // Keeps only the add-ons that belong to the chosen booking item.
                     booking.AddOns.AddOnItems = booking.AddOns.AddOnItems != null ? booking.AddOns.AddOnItems.Where(w => w.ParentBookingItemId == resourceItem.BookingItemId).ToList() : null;
-                    // Throws (caught below) if no attendee has the "Host" role.
-                    booking.Host = booking.Attendees.AttendeeItems.FirstOrDefault(x =>x.BookingRole == "Host" ).Name;
+                    // Left empty if no attendee has the "Host" role.
+                    booking.Host = booking.Attendees.AttendeeItems.FirstOrDefault(x =>x.BookingRole == "Host" )?.Name;
 
                     booking.Attendees.AttendeeItems = booking.Attendees.AttendeeItems;
                     booking.BookingId = booking.BookingId;
@@ -218,8 +217,7 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
-                    // The busy flag is cleared on this early return too; after an exception it
-                    // stays set.
+                    // The busy flag is cleared on this early return and after an exception too.
                     IsBusy = false;
                     return null;
                 }
@@ -228,6 +226,8 @@ namespace BrameVel.ViewModels
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                IsBusy = false;
+                return null;
             }
             return BookingDetails;
         }
@@ -295,8 +295,8 @@ namespace BrameVel.ViewModels
 
             IsBusy = false;
 
-            // A null response throws here, unlike ExtendBooking, which checks for it.
-            if (!string.IsNullOrWhiteSpace(result.ReferenceNumber) && result.WasBookingProcessed)
+            // A null response is a failure, as in ExtendBooking.
+            if (result != null && !string.IsNullOrWhiteSpace(result.ReferenceNumber) && result.WasBookingProcessed)
             {
                 return true;
             }

@@ -432,8 +432,8 @@ namespace BrameVel.ViewModels
                 List<BRESetting> breSettings = await _apiHelper.PostJsonAsync<object, List<BRESetting>>(endPoint, message1).ConfigureAwait(false);
                 // Office-hour limits are applied only when booking inside office hours is not
                 // allowed. If any of the four setting entries is missing, FirstOrDefault returns
-                // null and reading Value throws. That exception is caught below, and IsBusy stays
-                // true.
+                // null and reading Value throws. That exception is caught below, where IsBusy is
+                // cleared.
                 if (!Convert.ToBoolean(breSettings.FirstOrDefault(s => s.ControlId == "rdbOfficeHourBookingAllowed").Value))
                 {
                     Resource.RestrictBookingInOfficeHrs = true;
@@ -498,10 +498,12 @@ namespace BrameVel.ViewModels
             }
             catch (Exception ex)
             {
-                // Failures are reported, and the smart-book button is re-enabled so that the
-                // screen stays usable. The method still returns true.
+                // Failures are reported, the busy flag is cleared and the smart-book button is
+                // re-enabled so that the screen stays usable. The method returns false.
                 Crashes.TrackError(ex);
+                IsBusy = false;
                 IsSmartBookButtonEnabled = true;
+                return false;
             }
             return true;
         }
@@ -614,10 +616,10 @@ namespace BrameVel.ViewModels
                             }
                             OnPropertyChanged(nameof(CurrentBooking));
                         }
-                        else if (response.Any(b => b.StartWithSetUpTime < timeNow && b.StartTime > timeNow))
+                        else if (Shared.Instance.Bookings.Any(b => b.StartWithSetUpTime < timeNow && b.StartTime > timeNow))
                         {
                             Application.Current.Resources["HeaderBackgroundColor"] = Application.Current.Resources["BusyBackgroundColor"];
-                            SubStatusMessage = response.First(b => b.StartWithSetUpTime < timeNow && b.StartTime > timeNow).Title;
+                            SubStatusMessage = Shared.Instance.Bookings.First(b => b.StartWithSetUpTime < timeNow && b.StartTime > timeNow).Title;
                             StatusMessage = MessageConstants.Resource_SetupInProgress;
 
                             if (Device.RuntimePlatform == Device.Android)
@@ -734,8 +736,7 @@ namespace BrameVel.ViewModels
                         Bookings = bookingList;
                     });
                 }
-                // These resets are skipped when an exception is thrown above. Only the smart-book
-                // flag is restored in the catch.
+                // The catch below makes the same resets when an exception is thrown above.
                 IsRefreshing = false;
                 IsBusy = false;
                 IsSmartBookButtonEnabled = true;
@@ -743,7 +744,10 @@ namespace BrameVel.ViewModels
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                IsRefreshing = false;
+                IsBusy = false;
                 IsSmartBookButtonEnabled = true;
+                return false;
             }
             return true;
         }
@@ -871,11 +875,15 @@ namespace BrameVel.ViewModels
                         }
                     }
                 }
+                IsBusy = false;
+                return settingList != null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Crashes.TrackError(ex);
+                IsBusy = false;
+                return false;
             }
-            return true;
         }
 
         public async Task<bool> GetAppSettingsRefresh()
@@ -969,11 +977,15 @@ namespace BrameVel.ViewModels
                         }
                     }
                 }
+                IsBusy = false;
+                return settingList != null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Crashes.TrackError(ex);
+                IsBusy = false;
+                return false;
             }
-            return true;
         }
 
         public async Task<bool> GetUserDetail(string userId)
@@ -1027,8 +1039,8 @@ namespace BrameVel.ViewModels
             // TimeSpan(days, hours, minutes, seconds) is used here, so SessionTimeOutMinute is
             // taken as minutes. A new timer replaces the field on each click; when it fires,
             // EnableAutoLogOff runs.
+            enableAutoLogoff?.Stop();
             enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, (Shared.Instance.SessionTimeOutMinute), 0), EnableAutoLogOff, false);
-            enableAutoLogoff.Stop();
             enableAutoLogoff.Start();
             // Settings opens directly only for a signed-in admin who is not the default user.
             // Everyone else goes through login first.
@@ -1079,8 +1091,8 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
+                    enableAutoLogoff?.Stop();
                     enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, (Shared.Instance.SessionTimeOutMinute), 0), EnableAutoLogOff, false);
-                    enableAutoLogoff.Stop();
                     enableAutoLogoff.Start();
                     await OpenBookingDetail(CurrentBooking.BookingId);
                 }
@@ -1100,8 +1112,8 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
+                    enableAutoLogoff?.Stop();
                     enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, (Shared.Instance.SessionTimeOutMinute), 0), EnableAutoLogOff, false);
-                    enableAutoLogoff.Stop();
                     enableAutoLogoff.Start();
                     await OpenBookingDetail(CurrentBooking.BookingId, CallerAction.Extend);
                 }
@@ -1129,8 +1141,8 @@ namespace BrameVel.ViewModels
                 return;
             try
             {
+                enableAutoLogoff?.Stop();
                 enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, (Shared.Instance.SessionTimeOutMinute), 0), EnableAutoLogOff, false);
-                enableAutoLogoff.Stop();
                 enableAutoLogoff.Start();
                 if (Shared.Instance.User == null)
                 {

@@ -83,8 +83,8 @@ namespace BrameVel.Views
                         return;
                     }
                 }
-                // The busy flag is set before the confirmation dialog and cleared on every path
-                // that does not throw, whether the user declines or the cancel fails.
+                // The busy flag is set before the confirmation dialog and cleared on every path,
+                // whether the user declines, the cancel fails or it throws.
                 bookingViewModel.IsBusy = true;
                 var cancellationOutput = await DisplayAlert(MessageConstants.Alert_Heading,
                                                             MessageConstants.Cancellation_Confirmation,
@@ -106,6 +106,7 @@ namespace BrameVel.Views
             }
             catch (Exception ex)
             {
+                bookingViewModel.IsBusy = false;
                 await DisplayAlert(MessageConstants.Error_Heading,
                                     MessageConstants.API_Internal_Error,
                                     MessageConstants.Alert_OK);
@@ -293,11 +294,11 @@ namespace BrameVel.Views
             else if (bookingViewModel.IntervalEndMinute + interval > bookingViewModel.IntervalEndMinute)
             {
                 var endTime = bookingViewModel.Booking.EndTime.Add(new TimeSpan(0, interval, 0));
-                // The conflict check looks for any other booking whose span contains the current
-                // end time, with start inclusive and end exclusive. The booking itself is excluded
-                // by BookingId.
+                // The conflict check looks for any other booking whose span overlaps the added time,
+                // from the current end up to the proposed one. The booking itself is excluded by
+                // BookingId.
                 var checkBooking = Models.Shared.Instance.Bookings.Any(x => bookingViewModel.Booking.BookingId != x.BookingId
-                                                 && (bookingViewModel.Booking.EndTime >= x.StartTime && bookingViewModel.Booking.EndTime < x.EndTime));
+                                                 && (endTime > x.StartTime && bookingViewModel.Booking.EndTime < x.EndTime));
                 if (checkBooking)
                 {
                     bookingViewModel.ErrorMessage = MessageConstants.Booking_RoomError;

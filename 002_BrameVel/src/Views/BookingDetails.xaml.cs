@@ -92,7 +92,7 @@ namespace BrameVel.Views
                 minusExtend.WidthRequest = 40.0;
                 minushifine.FontSize = 25.0;
                 plusExtend.WidthRequest = 40.0;
-                plushifine.WidthRequest = 25.0;
+                plushifine.FontSize = 25.0;
                 btnCheckout.HeightRequest = 40.0;
                 btnCheckout.WidthRequest = 190.0;
                 btnCheckInOnly.HeightRequest = 40.0;
@@ -191,8 +191,7 @@ namespace BrameVel.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // The timer is only stopped, not disposed, and it is created once in the constructor.
-            // So after the page disappears and reappears, polling does not resume.
+            // The timer is only stopped, not disposed; OnAppearing starts it again.
             if (checkServerStatusTimer != null)
             {
                 checkServerStatusTimer.Stop();
@@ -229,6 +228,7 @@ namespace BrameVel.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            checkServerStatusTimer.Start();
 
             // ConfigureAwait(false) lets the rest of this method resume off the UI thread, so
             // every control and view-model change below has to be marshalled back through
@@ -324,6 +324,11 @@ namespace BrameVel.Views
                                                     btnCheckIn.IsVisible = false;
                                                     checkInOnlyLayout.IsVisible = !isHost;
                                                 }                                                  
+                                            }
+                                            else
+                                            {
+                                                checkInCancelLayout.IsVisible = isHost;
+                                                checkInOnlyLayout.IsVisible = !isHost;
                                             }
                                         }
                                         else

@@ -13,8 +13,8 @@ namespace BrameVel.Views
         {
             // Each pick builds a fresh timer of SessionTimeOutMinute minutes that calls
             // EnableAutoLogOff, so auto-logoff counts from the latest interaction.
+            enableAutoLogoff?.Stop();
             enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, Models.Shared.Instance.SessionTimeOutMinute, 0), viewModel.EnableAutoLogOff, false);
-            enableAutoLogoff.Stop();
             enableAutoLogoff.Start();
 
             if (lstBookings1.SelectedItem != null)
@@ -41,8 +41,8 @@ namespace BrameVel.Views
 
         private async void lstBookings_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            enableAutoLogoff?.Stop();
             enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, Models.Shared.Instance.SessionTimeOutMinute, 0), viewModel.EnableAutoLogOff, false);
-            enableAutoLogoff.Stop();
             enableAutoLogoff.Start();
 
             if (lstBookings.SelectedItem != null)

@@ -132,8 +132,8 @@ namespace BrameVel.Views
 
             BindingContext = viewModel;
 
-            //QR Code Launch 
-            MessagingCenter.Subscribe<string, string>(string.Empty, "UpdateValues",
+            //QR Code Launch; the page is the subscriber, so the message centre holds it weakly
+            MessagingCenter.Subscribe<string, string>(this, "UpdateValues",
             (sender, args) =>
             {
                 if (!string.IsNullOrWhiteSpace(Shared.Instance.WebAppVersion))
@@ -416,7 +416,7 @@ namespace BrameVel.Views
             // Shared.Instance.
             if (Shared.Instance.Resource == null)
             {
-                await viewModel.GetResourceDetail().ConfigureAwait(false);
+                await viewModel.GetResourceDetail();
                 logo.Refresh();
             }
 
@@ -431,9 +431,10 @@ namespace BrameVel.Views
 
             await viewModel.GetUserRoles();
 
-            // The booking refresh timer is only created for an active resource. The settings timer
-            // below is created either way.
-            if (viewModel.Resource.IsActive)
+            // The booking refresh timer is created unless the resource is known to be inactive, so
+            // a resource that failed to load is still refreshed. The settings timer below is
+            // created either way.
+            if (viewModel.Resource?.IsActive != false)
             {
                 await RefreshBookings();
 
@@ -472,10 +473,10 @@ namespace BrameVel.Views
 
                               {
 
-                                  return await viewModel.GetResourceBookings().ConfigureAwait(false);
+                                  await viewModel.GetResourceBookings().ConfigureAwait(false);
+                                  SetView();
 
                               });
-                              SetView();
                           }
                           catch (Exception)
                           {
@@ -559,8 +560,8 @@ namespace BrameVel.Views
             // The TimeSpan arguments are days, hours, minutes and seconds. With
             // SessionTimeOutMinute = 5, auto log-off is armed for 5 minutes. A new timer is
             // created on every click.
+            enableAutoLogoff?.Stop();
             enableAutoLogoff = new ExtendedTimer(new System.TimeSpan(0, 0, Shared.Instance.SessionTimeOutMinute, 0), viewModel.EnableAutoLogOff, false);
-            enableAutoLogoff.Stop();
             enableAutoLogoff.Start();
 
             // Login is required unless the current user is an admin and is not the default user. A

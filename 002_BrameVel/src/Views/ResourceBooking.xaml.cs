@@ -212,10 +212,10 @@ namespace BrameVel.Views
                 {
                     ViewModel.ErrorMessage = MessageConstants.Booking_MaxLengthTitle;
                 }
-                // Both ends must fall on today's local date. This is the last check, so its
-                // message replaces any earlier one: when several checks fail, only the last
-                // failing one is shown.
-                if(ViewModel.StartDateTime.ToLocalTime().Date != DateTime.Today || ViewModel.StartDateTime.ToLocalTime().Date != ViewModel.EndDateTime.ToLocalTime().Date) 
+                // Both ends must fall on today's local date; an end at the next midnight closes
+                // today. This is the last check, so its message replaces any earlier one: when
+                // several checks fail, only the last failing one is shown.
+                if(ViewModel.StartDateTime.ToLocalTime().Date != DateTime.Today || ViewModel.StartDateTime.ToLocalTime().Date != ViewModel.EndDateTime.AddTicks(-1).ToLocalTime().Date) 
                 {
                     ViewModel.ErrorMessage = MessageConstants.Booking_Date_OutSideRange;
                 }
@@ -299,13 +299,14 @@ namespace BrameVel.Views
                     ViewModel.StartDateTime = ViewModel.RoundDown(ViewModel.StartDateTime);
                 }
                 // The step runs at least once. It repeats while the new start is not an available
-                // slot and one more step would still be after now, so it skips over booked slots
-                // without walking into the past.
+                // slot and one more step would still be after now and within today's slot, so it
+                // skips over booked slots without walking into the past or past the daily limit.
                 do
                 {
                     ViewModel.StartDateTime = ViewModel.StartDateTime.AddMinutes(getSeconds);
                 } while (!ViewModel.CheckForAvailableSlot(ViewModel.StartDateTime) &&
-                         ViewModel.StartDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime());
+                         ViewModel.StartDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime() &&
+                         ViewModel.StartDateTime.AddMinutes(getSeconds) <= maxCurrentTime);
             }
         }
 
@@ -333,12 +334,13 @@ namespace BrameVel.Views
             if (isbookingsetpost)
             {
                 // The step repeats until CheckForAvailableSlotbyEndTime accepts the new end or the
-                // next step would fall before now.
+                // next step would fall before now or past the daily limit.
                 do
                 {
                     ViewModel.EndDateTime = ViewModel.EndDateTime.AddMinutes(getSeconds);
                 } while (!ViewModel.CheckForAvailableSlotbyEndTime(ViewModel.EndDateTime) &&
-                         ViewModel.EndDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime());
+                         ViewModel.EndDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime() &&
+                         ViewModel.EndDateTime.AddMinutes(getSeconds) <= maxCurrentTime);
             }
         }
 

@@ -62,13 +62,13 @@ namespace BrameVel.Droid.LEDIntegration {
             string myIP = Dns.GetHostByName(myhost).AddressList[0].ToString();
 
             string url = "http://" + myIP + ":8080/v2/oauth/token";
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             StringContent t = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(new {
                 username = "admin",
                 client_id = "",
                 grant_type = "password"
             }));
-            HttpResponseMessage a1 = await httpClient.PostAsync("", t).ConfigureAwait(false);
+            using HttpResponseMessage a1 = await httpClient.PostAsync(url, t).ConfigureAwait(false);
             if (a1.IsSuccessStatusCode) {
                 string b = await a1.Content.ReadAsStringAsync();
             }
@@ -89,10 +89,10 @@ namespace BrameVel.Droid.LEDIntegration {
                 client_id = ""
             }), System.Text.Encoding.UTF8, "application/json");
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             // The token request uses the password grant with a fixed username and empty client_id,
             // posted as UTF-8 JSON.
-            HttpResponseMessage a1 = await httpClient.PostAsync(url, content).ConfigureAwait(false);
+            using HttpResponseMessage a1 = await httpClient.PostAsync(url, content).ConfigureAwait(false);
             string responseContent = "";
             string token = "";
             if (a1.IsSuccessStatusCode) {
@@ -118,7 +118,7 @@ namespace BrameVel.Droid.LEDIntegration {
                 string endpoint_url = "http://" + myIP + ":8080/v2/hardware/light?access_token=" + token;
 
                 StringContent content1 = new StringContent(data, System.Text.Encoding.UTF8, "application/json");
-                HttpResponseMessage a2 = await httpClient.PostAsync(endpoint_url, content1).ConfigureAwait(false);
+                using HttpResponseMessage a2 = await httpClient.PostAsync(endpoint_url, content1).ConfigureAwait(false);
             }
         }
     }

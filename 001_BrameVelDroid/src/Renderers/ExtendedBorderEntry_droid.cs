@@ -51,11 +51,15 @@ namespace BrameVel.Droid.Renderers
             }
 
             var entry = e.NewElement as APFE.ExtendedBorderEntry;
-            // Clears the element background each time, so only the native drawable shows.
+            if (entry == null)
+            {
+                return;
+            }
+            // Clears the background of each new element, so only the native drawable shows.
             entry.BackgroundColor = Xamarin.Forms.Color.Transparent;
             if (Control != null)
             {
-                // Caps input at MaxLength characters; runs on every element change and replaces
+                // Caps input at MaxLength characters; runs for every new element and replaces
                 // earlier filters.
                 Control.SetFilters(new IInputFilter[] {
                     new Android.Text.InputFilterLengthFilter(entry.MaxLength)

@@ -30,9 +30,13 @@ namespace BrameVel.Droid.Renderers
                 Control.Background = null;
                 Control.Typeface = Typeface.CreateFromAsset(context.Assets, "Fonts/HelveticaNeueLTStd-LtCn_0.otf");
             }
-            // Runs on every element change: the background is made transparent and the MaxLength
+            // Runs for every new element: the background is made transparent and the MaxLength
             // filter is set again.
             var entry = e.NewElement as APFE.ExtendedEntry;
+            if (entry == null)
+            {
+                return;
+            }
             entry.BackgroundColor = Xamarin.Forms.Color.Transparent;
             if (Control != null)
             {

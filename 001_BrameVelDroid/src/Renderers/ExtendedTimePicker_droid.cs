@@ -29,6 +29,10 @@ namespace BrameVel.Droid.Renderers
             Activity activity = (Activity)Context;
             var context = Android.App.Application.Context;
             var view = (APFE.ExtendedTimePicker)Element;
+            if (view == null)
+            {
+                return;
+            }
             TimeSpan t = view.Time;
             // hh\:mm gives two-digit hours and minutes, e.g. 9:05 becomes "09:05". The backslash
             // escapes the colon in a TimeSpan format.

@@ -45,6 +45,7 @@ namespace BrameVel.Droid.Renderers
                     gradientBackground.SetColor(element.BackgroundColor.ToAndroid());
                     // BorderWidth is used as the stroke width in pixels.
                     gradientBackground.SetStroke(element.BorderWidth, element.BorderColor.ToAndroid());
+                    gradientBackground.SetCornerRadius(5);
 
                     Control.SetBackground(gradientBackground);
                 }

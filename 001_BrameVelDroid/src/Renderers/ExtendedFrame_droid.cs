@@ -31,6 +31,8 @@ namespace BrameVel.Droid.Renderers
                 // Set background color, border width, and border color
                 gradientBackground.SetColor(element.BackgroundColor.ToAndroid());
                 gradientBackground.SetStroke(element.BorderWidth, element.BorderColor.ToAndroid());
+                // A CornerRadius of -1 is the Frame's default, drawn with a radius of 5.
+                gradientBackground.SetCornerRadius(element.CornerRadius < 0 ? 5 : element.CornerRadius);
                 // Set on the renderer itself, because FrameRenderer is the native view.
                 this.SetBackgroundDrawable(gradientBackground);
             }

@@ -51,6 +51,7 @@ namespace BrameVel.Droid.Renderers
                     // Set background color, border width, and border color
                     gradientBackground.SetColor(view.BackgroundColor.ToAndroid());
                     gradientBackground.SetStroke(view.BorderWidth, view.BorderColor.ToAndroid());
+                    gradientBackground.SetCornerRadius(5);
 
                     Control.SetBackground(gradientBackground);
                 }

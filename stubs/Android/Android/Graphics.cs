@@ -73,7 +73,7 @@ namespace Android.Graphics.Drawables
     }
 
     /// <summary>
-    /// A shape with a fill and a stroke; it keeps what is set on it.
+    /// A shape with a fill, a stroke and rounded corners; it keeps what is set on it.
     /// </summary>
     public class GradientDrawable : Drawable
     {
@@ -84,6 +84,8 @@ namespace Android.Graphics.Drawables
         public int StrokeWidth { get; private set; }
 
         public Color StrokeColor { get; private set; }
+
+        public float CornerRadius { get; private set; }
 
         public void SetShape(ShapeType shape)
         {
@@ -99,6 +101,11 @@ namespace Android.Graphics.Drawables
         {
             StrokeWidth = width;
             StrokeColor = color;
+        }
+
+        public void SetCornerRadius(float radius)
+        {
+            CornerRadius = radius;
         }
     }
 

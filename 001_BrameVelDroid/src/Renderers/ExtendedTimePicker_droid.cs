@@ -72,9 +72,10 @@ namespace BrameVel.Droid.Renderers
                     Control.Text = timeSelected.ToString(@"hh\:mm");
                 }, pick.Hours, pick.Minutes, true);
                 // -2 and -1 are the Android negative and positive dialog button ids; these give
-                // them localized labels.
+                // them localized labels. The positive button keeps the dialog as its listener, which
+                // sets the time.
                 pickerDialog.SetButton(-2, _resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { });
-                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), (s, ev) => { });
+                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), pickerDialog);
                 pickerDialog.Show();
             };
         }

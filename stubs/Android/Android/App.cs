@@ -110,7 +110,7 @@ namespace Android.App
     /// A window over the current activity. No page here opens one (only the renderers of the
     /// picker controls, which no page shows), so the stand-in screen does not show it.
     /// </summary>
-    public class Dialog : Java.Lang.Object
+    public class Dialog : Java.Lang.Object, IDialogInterface
     {
         public Dialog(Context context)
         {
@@ -126,12 +126,24 @@ namespace Android.App
     /// </summary>
     public class AlertDialog : Dialog
     {
+        private readonly Dictionary<int, IDialogInterfaceOnClickListener> listeners = new Dictionary<int, IDialogInterfaceOnClickListener>();
+
         protected AlertDialog(Context context) : base(context)
         {
         }
 
+        /// <summary>
+        /// The listeners given to buttons, by button id.
+        /// </summary>
+        public IReadOnlyDictionary<int, IDialogInterfaceOnClickListener> Listeners => listeners;
+
         public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
         {
+        }
+
+        public void SetButton(int whichButton, string text, IDialogInterfaceOnClickListener listener)
+        {
+            listeners[whichButton] = listener;
         }
 
         public class Builder : Java.Lang.Object
@@ -159,16 +171,37 @@ namespace Android.App
     }
 
     /// <summary>
-    /// A dialog picking an hour and minute.
+    /// A dialog picking an hour and minute; as the listener of its positive button, it sets the time.
     /// </summary>
-    public class TimePickerDialog : AlertDialog
+    public class TimePickerDialog : AlertDialog, IDialogInterfaceOnClickListener
     {
+        private readonly EventHandler<TimeSetEventArgs> callBack;
+        private readonly int hourOfDay;
+        private readonly int minute;
+
         public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView) : base(context)
         {
+            this.callBack = callBack;
+            this.hourOfDay = hourOfDay;
+            this.minute = minute;
+        }
+
+        public void OnClick(IDialogInterface dialog, int which)
+        {
+            if (which == -1)
+            {
+                callBack(this, new TimeSetEventArgs(hourOfDay, minute));
+            }
         }
 
         public class TimeSetEventArgs : EventArgs
         {
+            public TimeSetEventArgs(int hourOfDay, int minute)
+            {
+                HourOfDay = hourOfDay;
+                Minute = minute;
+            }
+
             public int HourOfDay { get; }
 
             public int Minute { get; }

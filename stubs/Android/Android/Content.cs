@@ -83,6 +83,21 @@ namespace Android.Content
     {
     }
 
+    /// <summary>
+    /// A dialog, as its listeners are given it.
+    /// </summary>
+    public interface IDialogInterface : Runtime.IJavaObject
+    {
+    }
+
+    /// <summary>
+    /// What a dialog's button calls when clicked, with the button (-1 positive, -2 negative).
+    /// </summary>
+    public interface IDialogInterfaceOnClickListener : Runtime.IJavaObject
+    {
+        void OnClick(IDialogInterface dialog, int which);
+    }
+
     public class DialogClickEventArgs : EventArgs
     {
         /// <summary>

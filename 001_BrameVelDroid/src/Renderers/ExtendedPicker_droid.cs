@@ -32,10 +32,15 @@ namespace BrameVel.Droid.Renderers
                 Control.TextSize = (float)Device.GetNamedSize(NamedSize.Small, typeof(Picker));
                 Control.SetTextColor(Android.Graphics.Color.Black);
             }
+            // One Click handler for the control; it acts on the element shown when tapped.
+            if (e.OldElement != null)
+            {
+                return;
+            }
             // On tap, shows a single-choice list with the current item checked.
             Control.Click += (sender, evt) =>
             {
-                var picker = e.NewElement;
+                var picker = Element;
                 if (picker != null)
                 {
                     var dialog = new Android.App.AlertDialog.Builder(Context)

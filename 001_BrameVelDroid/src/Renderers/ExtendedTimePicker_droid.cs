@@ -56,11 +56,16 @@ namespace BrameVel.Droid.Renderers
                     Control.SetBackground(gradientBackground);
                 }
             }
+            // One Click handler for the control; it acts on the element shown when tapped.
+            if (e.OldElement != null)
+            {
+                return;
+            }
             Control.Click += (sender, evt) =>
             {
                 AlertDialog.Builder builder = new AlertDialog.Builder(Context);
 
-                var pick = ((TimePicker)view).Time;
+                var pick = Element.Time;
                 // Opens at the current Time in 24-hour mode (last argument true), whatever
                 // Is24HourFormat reports.
                 TimePickerDialog pickerDialog = new TimePickerDialog(activity, (s, args) =>
@@ -68,7 +73,7 @@ namespace BrameVel.Droid.Renderers
                     // Seconds are reset to zero. Writing Time back updates the Forms element as
                     // well as the text shown.
                     var timeSelected = new TimeSpan(args.HourOfDay, args.Minute, 0);
-                    ((TimePicker)view).Time = timeSelected;
+                    Element.Time = timeSelected;
                     Control.Text = timeSelected.ToString(@"hh\:mm");
                 }, pick.Hours, pick.Minutes, true);
                 // -2 and -1 are the Android negative and positive dialog button ids; these give

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using BrameVel.Services;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Crashes;
@@ -44,13 +45,13 @@ namespace BrameVel.Droid.Services
         }
 
         //Uploads a message to the Server API
-        public async static Task<bool> Log(string msg)
+        public async static Task<bool> Log(string msg, [CallerMemberName] string caller = "")
         {
             try
             {
-                // StackFrame(1) is the frame one above this one; its method name tags the message.
+                // The calling method's name, filled in by the compiler, tags the message.
                 var result = await CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiHelper>()
-                    .PostExceptionAsync<bool>(msg, "[" + new StackFrame(1).GetMethod().Name + "] DEBUG", "DEBUG MESSAGE");
+                    .PostExceptionAsync<bool>(msg, "[" + caller + "] DEBUG", "DEBUG MESSAGE");
                 return true;
             }
             catch(Exception e)

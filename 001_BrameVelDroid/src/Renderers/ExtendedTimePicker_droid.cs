@@ -29,6 +29,10 @@ namespace BrameVel.Droid.Renderers
             Activity activity = (Activity)Context;
             var context = Android.App.Application.Context;
             var view = (APFE.ExtendedTimePicker)Element;
+            if (view == null)
+            {
+                return;
+            }
             TimeSpan t = view.Time;
             // hh\:mm gives two-digit hours and minutes, e.g. 9:05 becomes "09:05". The backslash
             // escapes the colon in a TimeSpan format.
@@ -47,15 +51,21 @@ namespace BrameVel.Droid.Renderers
                     // Set background color, border width, and border color
                     gradientBackground.SetColor(view.BackgroundColor.ToAndroid());
                     gradientBackground.SetStroke(view.BorderWidth, view.BorderColor.ToAndroid());
+                    gradientBackground.SetCornerRadius(5);
 
                     Control.SetBackground(gradientBackground);
                 }
+            }
+            // One Click handler for the control; it acts on the element shown when tapped.
+            if (e.OldElement != null)
+            {
+                return;
             }
             Control.Click += (sender, evt) =>
             {
                 AlertDialog.Builder builder = new AlertDialog.Builder(Context);
 
-                var pick = ((TimePicker)view).Time;
+                var pick = Element.Time;
                 // Opens at the current Time in 24-hour mode (last argument true), whatever
                 // Is24HourFormat reports.
                 TimePickerDialog pickerDialog = new TimePickerDialog(activity, (s, args) =>
@@ -63,13 +73,14 @@ namespace BrameVel.Droid.Renderers
                     // Seconds are reset to zero. Writing Time back updates the Forms element as
                     // well as the text shown.
                     var timeSelected = new TimeSpan(args.HourOfDay, args.Minute, 0);
-                    ((TimePicker)view).Time = timeSelected;
+                    Element.Time = timeSelected;
                     Control.Text = timeSelected.ToString(@"hh\:mm");
                 }, pick.Hours, pick.Minutes, true);
                 // -2 and -1 are the Android negative and positive dialog button ids; these give
-                // them localized labels.
+                // them localized labels. The positive button keeps the dialog as its listener, which
+                // sets the time.
                 pickerDialog.SetButton(-2, _resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { });
-                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), (s, ev) => { });
+                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), pickerDialog);
                 pickerDialog.Show();
             };
         }

@@ -38,7 +38,8 @@ namespace BrameVel.Controls
 
         /// <summary>
         /// The default value is taken once, when the type is initialised, and not per instance.
-        /// Values are clamped by CoerceBeginTime into the current window.
+        /// Values are clamped by CoerceBeginTime into the current window, once a redraw has worked
+        /// it out.
         /// </summary>
         public static readonly BindableProperty BeginTimeProperty = BindableProperty.Create("BeginTime", typeof(DateTime), typeof(SchedularView), DateTime.Now.ToUniversalTime(), BindingMode.TwoWay, propertyChanged: OnBeginTimeChanged, coerceValue: CoerceBeginTime);
 
@@ -49,8 +50,12 @@ namespace BrameVel.Controls
 
             // This keeps the slider thumb in step with the property: the offset from the window
             // start, in minutes. A change made by the slider sets the same value back, so it does
-            // not keep feeding itself.
-            schedularView.startTimeSlider.Value = beginTime.Subtract(schedularView.startTime).TotalMinutes;
+            // not keep feeding itself. Until a redraw with ShowSlider creates the slider, there is
+            // no thumb to move.
+            if (schedularView.startTimeSlider != null)
+            {
+                schedularView.startTimeSlider.Value = beginTime.Subtract(schedularView.startTime).TotalMinutes;
+            }
         }
 
         static object CoerceBeginTime(BindableObject bindable, object value)
@@ -58,7 +63,11 @@ namespace BrameVel.Controls
             SchedularView schedularView = bindable as SchedularView;
             DateTime beginTime = (DateTime)value;
             // The value is clamped to [startTime, endTime], the window worked out during the last
-            // redraw.
+            // redraw. Before the first redraw there is no window, and the value is kept as it is.
+            if (schedularView.endTime == DateTime.MinValue)
+            {
+                return beginTime;
+            }
             if (beginTime < schedularView.startTime)
             {
                 beginTime = schedularView.startTime;
@@ -92,13 +101,20 @@ namespace BrameVel.Controls
             SchedularView schedularView = bindable as SchedularView;
             DateTime finishTime = (DateTime)newValue;
 
-            schedularView.endTimeSlider.Value = finishTime.Subtract(schedularView.startTime).TotalMinutes;
+            if (schedularView.endTimeSlider != null)
+            {
+                schedularView.endTimeSlider.Value = finishTime.Subtract(schedularView.startTime).TotalMinutes;
+            }
         }
 
         static object CoerceFinishTime(BindableObject bindable, object value)
         {
             SchedularView schedularView = bindable as SchedularView;
             DateTime finishTime = (DateTime)value;
+            if (schedularView.endTime == DateTime.MinValue)
+            {
+                return finishTime;
+            }
             if (finishTime < schedularView.startTime)
             {
                 finishTime = schedularView.startTime;

@@ -273,12 +273,12 @@ namespace BrameVel.Controls
                                     this.widthPerColumn = this.rootLayout.Width / this.totalDuration;
 
                                     var currentUTCDateTime = DateTime.Now.ToUniversalTime();
-                                    var dateFromUTCTime = currentUTCDateTime.Date;
+                                    var dateFromUTCTime = currentUTCDateTime.AddHours(-1).Date;
 
                                     // The window starts on the whole hour one hour before now
                                     // (UTC) and covers totalDuration hours. For example, at 14:20
                                     // UTC the window is 13:00 to 22:00, with one grid column per
-                                    // hour.
+                                    // hour; at 00:20 UTC it starts at 23:00 the day before.
                                     var baseTime = currentUTCDateTime.AddHours(-1).Hour;
 
                                     var startTimeOfDay = new TimeSpan(baseTime, 0, 0);
@@ -439,7 +439,7 @@ namespace BrameVel.Controls
                 this.widthPerColumn = this.rootLayout.Width / this.totalDuration;
 
                 var currentUTCDateTime = DateTime.Now.ToUniversalTime();
-                var dateFromUTCTime = currentUTCDateTime.Date;
+                var dateFromUTCTime = currentUTCDateTime.AddHours(-1).Date;
 
                 var baseTime = currentUTCDateTime.AddHours(-1).Hour;
 

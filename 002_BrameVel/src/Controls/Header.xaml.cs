@@ -66,7 +66,9 @@ namespace BrameVel.Controls
                 barcodeStack.IsVisible = false;
             }
 
-            MessagingCenter.Subscribe<string, string>(string.Empty, "UpdateValues", (sender, args) =>
+            // The header is the subscriber, so the message centre holds it weakly and its
+            // subscription goes when the discarded header does.
+            MessagingCenter.Subscribe<string, string>(this, "UpdateValues", (sender, args) =>
             {
                 if (!string.IsNullOrWhiteSpace(Shared.Instance.WebAppVersion))
                 {

@@ -151,7 +151,9 @@ namespace BrameVel.Controls
             localTimeConverter = new DeviceTimeConverter();
 
 
-            Xamarin.Forms.MessagingCenter.Subscribe<string, string>(string.Empty, "UpdateValues", (sender, args) =>
+            // The view is the subscriber, so the message centre holds it weakly and its
+            // subscription goes when the discarded view does.
+            Xamarin.Forms.MessagingCenter.Subscribe<string, string>(this, "UpdateValues", (sender, args) =>
             {
                 if (!string.IsNullOrWhiteSpace(Models.Shared.Instance.WebAppVersion))
                 {

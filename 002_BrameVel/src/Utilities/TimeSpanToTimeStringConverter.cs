@@ -30,7 +30,7 @@ namespace BrameVel.Utilities
             else
             {
                 var timePattern = dtfi.LongTimePattern.Replace("h", "hh")
-                                        .Replace(":ss", string.Empty).Replace(":s", string.Empty);
+                                        .Replace(":ss", string.Empty).Replace(":s", string.Empty).Replace(".ss", string.Empty);
 
                 return result.ToString(timePattern);
             }
@@ -62,7 +62,7 @@ namespace BrameVel.Utilities
             else
             {
                 var timePattern = dtfi.LongTimePattern.Replace("h", "hh")
-                                        .Replace(":ss", string.Empty).Replace(":s", string.Empty);
+                                        .Replace(":ss", string.Empty).Replace(":s", string.Empty).Replace(".ss", string.Empty);
 
                 return result.ToString(timePattern);
             }

@@ -38,7 +38,8 @@ namespace BrameVel.Controls
 
         /// <summary>
         /// The default value is taken once, when the type is initialised, and not per instance.
-        /// Values are clamped by CoerceBeginTime into the current window.
+        /// Values are clamped by CoerceBeginTime into the current window, once a redraw has worked
+        /// it out.
         /// </summary>
         public static readonly BindableProperty BeginTimeProperty = BindableProperty.Create("BeginTime", typeof(DateTime), typeof(SchedularView), DateTime.Now.ToUniversalTime(), BindingMode.TwoWay, propertyChanged: OnBeginTimeChanged, coerceValue: CoerceBeginTime);
 
@@ -49,8 +50,12 @@ namespace BrameVel.Controls
 
             // This keeps the slider thumb in step with the property: the offset from the window
             // start, in minutes. A change made by the slider sets the same value back, so it does
-            // not keep feeding itself.
-            schedularView.startTimeSlider.Value = beginTime.Subtract(schedularView.startTime).TotalMinutes;
+            // not keep feeding itself. Until a redraw with ShowSlider creates the slider, there is
+            // no thumb to move.
+            if (schedularView.startTimeSlider != null)
+            {
+                schedularView.startTimeSlider.Value = beginTime.Subtract(schedularView.startTime).TotalMinutes;
+            }
         }
 
         static object CoerceBeginTime(BindableObject bindable, object value)
@@ -58,7 +63,11 @@ namespace BrameVel.Controls
             SchedularView schedularView = bindable as SchedularView;
             DateTime beginTime = (DateTime)value;
             // The value is clamped to [startTime, endTime], the window worked out during the last
-            // redraw.
+            // redraw. Before the first redraw there is no window, and the value is kept as it is.
+            if (schedularView.endTime == DateTime.MinValue)
+            {
+                return beginTime;
+            }
             if (beginTime < schedularView.startTime)
             {
                 beginTime = schedularView.startTime;
@@ -92,13 +101,20 @@ namespace BrameVel.Controls
             SchedularView schedularView = bindable as SchedularView;
             DateTime finishTime = (DateTime)newValue;
 
-            schedularView.endTimeSlider.Value = finishTime.Subtract(schedularView.startTime).TotalMinutes;
+            if (schedularView.endTimeSlider != null)
+            {
+                schedularView.endTimeSlider.Value = finishTime.Subtract(schedularView.startTime).TotalMinutes;
+            }
         }
 
         static object CoerceFinishTime(BindableObject bindable, object value)
         {
             SchedularView schedularView = bindable as SchedularView;
             DateTime finishTime = (DateTime)value;
+            if (schedularView.endTime == DateTime.MinValue)
+            {
+                return finishTime;
+            }
             if (finishTime < schedularView.startTime)
             {
                 finishTime = schedularView.startTime;
@@ -135,7 +151,9 @@ namespace BrameVel.Controls
             localTimeConverter = new DeviceTimeConverter();
 
 
-            Xamarin.Forms.MessagingCenter.Subscribe<string, string>(string.Empty, "UpdateValues", (sender, args) =>
+            // The view is the subscriber, so the message centre holds it weakly and its
+            // subscription goes when the discarded view does.
+            Xamarin.Forms.MessagingCenter.Subscribe<string, string>(this, "UpdateValues", (sender, args) =>
             {
                 if (!string.IsNullOrWhiteSpace(Models.Shared.Instance.WebAppVersion))
                 {
@@ -257,12 +275,12 @@ namespace BrameVel.Controls
                                     this.widthPerColumn = this.rootLayout.Width / this.totalDuration;
 
                                     var currentUTCDateTime = DateTime.Now.ToUniversalTime();
-                                    var dateFromUTCTime = currentUTCDateTime.Date;
+                                    var dateFromUTCTime = currentUTCDateTime.AddHours(-1).Date;
 
                                     // The window starts on the whole hour one hour before now
                                     // (UTC) and covers totalDuration hours. For example, at 14:20
                                     // UTC the window is 13:00 to 22:00, with one grid column per
-                                    // hour.
+                                    // hour; at 00:20 UTC it starts at 23:00 the day before.
                                     var baseTime = currentUTCDateTime.AddHours(-1).Hour;
 
                                     var startTimeOfDay = new TimeSpan(baseTime, 0, 0);
@@ -423,7 +441,7 @@ namespace BrameVel.Controls
                 this.widthPerColumn = this.rootLayout.Width / this.totalDuration;
 
                 var currentUTCDateTime = DateTime.Now.ToUniversalTime();
-                var dateFromUTCTime = currentUTCDateTime.Date;
+                var dateFromUTCTime = currentUTCDateTime.AddHours(-1).Date;
 
                 var baseTime = currentUTCDateTime.AddHours(-1).Hour;
 

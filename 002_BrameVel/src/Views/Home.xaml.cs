@@ -468,15 +468,8 @@ namespace BrameVel.Views
                           DisplayMessage();
                           try
                           {
-                              //device online
-                              Task.Run(async () =>
-
-                              {
-
-                                  await viewModel.GetResourceBookings().ConfigureAwait(false);
-                                  SetView();
-
-                              });
+                              //device online; RefreshBookings sets the view once the bookings are in
+                              Task.Run(RefreshBookings);
                           }
                           catch (Exception)
                           {

@@ -5,7 +5,7 @@ namespace BrameVel.Views
 {
     public partial class Home : ContentPage
     {
-        private sealed partial class bf
+        private sealed class CompactMeetingItemTemplate
         {
             /// <summary>
             /// The elements whose resources FindResource searches, nearest first.
@@ -18,17 +18,17 @@ namespace BrameVel.Views
             /// </summary>
             internal object LoadDataTemplate()
             {
-                ViewCell ListTemplateCell = new ViewCell();
+                ViewCell listTemplateCell = new ViewCell();
                 NameScope nameScopeOfListTemplateCell = new NameScope();
-                NameScope.SetNameScope(ListTemplateCell, nameScopeOfListTemplateCell);
+                NameScope.SetNameScope(listTemplateCell, nameScopeOfListTemplateCell);
 
-                Label ListTitle = new Label();
-                ((INameScope)nameScopeOfListTemplateCell).RegisterName("ListTitle", ListTitle);
+                Label listTitle = new Label();
+                ((INameScope)nameScopeOfListTemplateCell).RegisterName("ListTitle", listTitle);
                 // The StyleId is set only when it is still null, so a value already present is
                 // kept.
-                if (ListTitle.StyleId == null)
+                if (listTitle.StyleId == null)
                 {
-                    ListTitle.StyleId = "ListTitle";
+                    listTitle.StyleId = "ListTitle";
                 }
 
                 StackLayout listTemplateStack = new StackLayout();
@@ -94,15 +94,15 @@ namespace BrameVel.Views
                 stackTitle.HorizontalOptions = LayoutOptions.FillAndExpand;
                 stackTitle.Orientation = StackOrientation.Horizontal;
 
-                ListTitle.LineBreakMode = LineBreakMode.TailTruncation;
-                ListTitle.SetBinding(Label.TextProperty, new Binding("Title"));
-                ListTitle.FontSize = 20;
-                ListTitle.SetDynamicResource(Label.TextColorProperty, "MainBodyTextColor");
-                ListTitle.VerticalOptions = LayoutOptions.StartAndExpand;
-                stackTitle.Children.Add(ListTitle);
+                listTitle.LineBreakMode = LineBreakMode.TailTruncation;
+                listTitle.SetBinding(Label.TextProperty, new Binding("Title"));
+                listTitle.FontSize = 20;
+                listTitle.SetDynamicResource(Label.TextColorProperty, "MainBodyTextColor");
+                listTitle.VerticalOptions = LayoutOptions.StartAndExpand;
+                stackTitle.Children.Add(listTitle);
 
                 // This transparent FillAndExpand box takes the spare width, pushing the arrow to
-                // the right edge. ListTitle's TailTruncation cuts a long title short rather than
+                // the right edge. listTitle's TailTruncation cuts a long title short rather than
                 // wrapping it.
                 BoxView spacer = new BoxView();
                 spacer.BackgroundColor = Color.Transparent;
@@ -132,8 +132,8 @@ namespace BrameVel.Views
 
                 listTemplateStack.Children.Add(stackHost);
 
-                ListTemplateCell.View = listTemplateStack;
-                return ListTemplateCell;
+                listTemplateCell.View = listTemplateStack;
+                return listTemplateCell;
             }
 
             private object FindResource(string key)

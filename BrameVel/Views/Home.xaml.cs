@@ -33,7 +33,7 @@ namespace BrameVel.Views
         {
             InitializeComponent();
             lstBookings.ItemTemplate = CreateMeetingItemTemplate();
-            lstBookings1.ItemTemplate = new DataTemplate(() => new bf { parentValues = new object[] { this } }.LoadDataTemplate());
+            lstBookings1.ItemTemplate = new DataTemplate(() => new CompactMeetingItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
 
             _device = DependencyService.Get<IDevice>();
 

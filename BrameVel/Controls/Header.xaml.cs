@@ -45,10 +45,10 @@ namespace BrameVel.Controls
             {
 
                 var apiVersion = new Version(Shared.Instance.WebAppVersion);
-                var currentVersion = new Version("8.3.0.0");
-                if (apiVersion >= currentVersion)
+                var panelSupported = new Version("8.3.0.0");
+                if (apiVersion >= panelSupported)
                 {
-                   CommonUpdateMethod();
+                   ShowQRCode();
 
                 }//api version is lower than the target version
                 else
@@ -74,8 +74,8 @@ namespace BrameVel.Controls
                 {
 
                     var apiVersion = new Version(Shared.Instance.WebAppVersion);
-                    var currentVersion = new Version("8.3.0.0");
-                    if (apiVersion >= currentVersion)
+                    var panelSupported = new Version("8.3.0.0");
+                    if (apiVersion >= panelSupported)
                     {
                         // The barcode view is updated on the main thread.
                         Device.BeginInvokeOnMainThread(() =>
@@ -83,7 +83,7 @@ namespace BrameVel.Controls
                             // An empty message argument skips the refresh and leaves the current
                             // visibility unchanged.
                             if(!string.IsNullOrEmpty(args)) {
-                                CommonUpdateMethod();
+                                ShowQRCode();
                             }
                             });                   
                     }//api version is lower than the target version
@@ -109,7 +109,7 @@ namespace BrameVel.Controls
         /// container's visibility is decided separately by the placement setting below, so the code
         /// and divider can be set visible while the stack that holds them stays hidden.
         /// </summary>
-        private void CommonUpdateMethod(){
+        private void ShowQRCode(){
             if (Application.Current.Properties.ContainsKey("ScanCodeValue") && 
                            !string.IsNullOrEmpty(Application.Current.Properties["ScanCodeValue"].ToString()))
             {

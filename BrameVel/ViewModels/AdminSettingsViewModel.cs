@@ -514,14 +514,14 @@ namespace BrameVel.ViewModels
         {
             if (Shared.Instance.LanguageList != null && Shared.Instance.LanguageList.Count > 0)
             {
-                CommonLoopingMethod(Shared.Instance.LanguageList);
+                FillLanguageList(Shared.Instance.LanguageList);
             }
             else
             {
                 const string url = "/api/Language";
                 var languageResponse = await _apiHelper.GetJsonAsync<List<LangugeModel>>(url);
                 Shared.Instance.LanguageList = languageResponse;
-                CommonLoopingMethod(languageResponse);
+                FillLanguageList(languageResponse);
             }
         }
 
@@ -529,12 +529,12 @@ namespace BrameVel.ViewModels
         /// Rebuilds the picker from scratch with only British English, US English and Canadian
         /// French, skipping entries with no country id.
         /// </summary>
-        private void CommonLoopingMethod(List<LangugeModel> resourceResponse)
+        private void FillLanguageList(List<LangugeModel> languages)
         {
             LanguageListData.Clear();
-            if (resourceResponse != null && resourceResponse.Count > 0)
+            if (languages != null && languages.Count > 0)
             {
-                foreach (var item in resourceResponse)
+                foreach (var item in languages)
                 {
                     if (item.CountryId != null)
                     {

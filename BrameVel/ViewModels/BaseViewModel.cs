@@ -17,8 +17,7 @@ namespace BrameVel.ViewModels
     /// Base for every view model here: raises PropertyChanged for bound properties and holds the
     /// shared server calls. Derived classes must set _apiHelper before any server method is called.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
-    public class BaseViewModel : Attribute, System.ComponentModel.INotifyPropertyChanged
+    public class BaseViewModel : System.ComponentModel.INotifyPropertyChanged
     {
         private string currentPage;
         protected IApiHelper _apiHelper;

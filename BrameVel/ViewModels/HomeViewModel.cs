@@ -527,7 +527,7 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
-                    timeZoneValue = await TimeZoneCommonHandlingMethod();
+                    timeZoneValue = await GetPropertyTimeZone();
                 }
                 var deviceTimeVsLocation = DateTime.UtcNow;
                 var AdjustedTime = DependencyService.Get<IDeviceInfoService>().GetLocalTime(deviceTimeVsLocation, timeZoneValue);
@@ -752,7 +752,7 @@ namespace BrameVel.ViewModels
             return true;
         }
 
-        private async Task<string> TimeZoneCommonHandlingMethod()
+        private async Task<string> GetPropertyTimeZone()
         {
             string timeZoneValue = string.Empty;
             try

@@ -152,7 +152,7 @@ namespace BrameVel.Views
                             // containers and the check-in/extend buttons.
                             if (!string.IsNullOrEmpty(args))
                             { 
-                                CommonMethod();
+                                ShowQRCodesAndButtons();
                             }
                             else
                             {
@@ -212,7 +212,7 @@ namespace BrameVel.Views
                     var panelSupported = new Version("8.3.0.0");
                     if (webAppVersion >= panelSupported)
                     {
-                        CommonMethod();
+                        ShowQRCodesAndButtons();
                     }
                     else
                     {
@@ -282,7 +282,7 @@ namespace BrameVel.Views
         /// Resource.ScanCode. Either code is shown only when PanelDisplayQRcode is "true", compared
         /// case-insensitively. A missing or empty setting hides the element.
         /// </summary>
-        private void CommonMethod()
+        private void ShowQRCodesAndButtons()
         {
             //to pass scanCodeValue
             if (Application.Current.Properties.ContainsKey("ScanCodeValue")

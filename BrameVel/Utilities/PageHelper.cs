@@ -20,7 +20,7 @@ namespace BrameVel.Utilities
         /// </summary>
         public static void ReSetToHome()
         {
-            var temp = Application.Current.MainPage.Navigation.PopToRootAsync();
+            Application.Current.MainPage.Navigation.PopToRootAsync();
         }
         /// <summary>
         /// Swaps the user back to the shared default user and removes the stored role and primary

@@ -689,7 +689,7 @@ namespace BrameVel.ViewModels
                     await Application.Current.SavePropertiesAsync();
                 }
                 IsBusy = false;
-                var theme = new Default();
+                new Default();
             }
             catch (Exception ex)
             {
@@ -1175,7 +1175,7 @@ namespace BrameVel.ViewModels
             SmartText = Preferences.Get("Smartbooking", "").ToLower() == "true" ? MessageConstants.On : MessageConstants.Off;
             // Setting this property also writes the preference and refreshes the on/off text
             // through the setter.
-            SmartBookingModeStatus = Preferences.Get("Smartbooking", "").ToLower() == "true" ? true : false;
+            SmartBookingModeStatus = Preferences.Get("Smartbooking", "").ToLower() == "true";
             IsUsernameLayoutVisible = Shared.Instance.DefaultUser != null;
 
             CheckInternetStatus();

@@ -116,13 +116,11 @@ namespace BrameVel.ViewModels
         public async Task<Booking> GetBookingDetails()
         {
             // Callers get null when the server returns no bookings or an exception is caught.
-            Booking BookingDetails = new Booking();
+            Booking bookingDetails = new Booking();
             try
             {
                 IsBusy = true;
                 string url = "/api/Booking/MyBooking";
-
-                var dates = DateTime.Today.ToUniversalTime();
 
                 // Page size 1 with the booking id asks for just that booking; only the first
                 // result is used.
@@ -155,9 +153,6 @@ namespace BrameVel.ViewModels
                     // Left empty if no attendee has the "Host" role.
                     booking.Host = booking.Attendees.AttendeeItems.FirstOrDefault(x =>x.BookingRole == "Host" )?.Name;
 
-                    booking.Attendees.AttendeeItems = booking.Attendees.AttendeeItems;
-                    booking.BookingId = booking.BookingId;
-                    booking.ReferenceNumber = booking.ReferenceNumber;
                     // Shown times leave out setup and breakdown: e.g. 09:45 with 15 min setup
                     // gives 10:00, and 11:10 with 10 min breakdown gives 11:00.
                     booking.StartTime = booking.BookingItem.StartWithSetUpTime.AddMinutes(booking.BookingItem.SetupTime);
@@ -213,7 +208,7 @@ namespace BrameVel.ViewModels
                         }
                     }
 
-                    BookingDetails = booking;
+                    bookingDetails = booking;
                 }
                 else
                 {
@@ -229,7 +224,7 @@ namespace BrameVel.ViewModels
                 IsBusy = false;
                 return null;
             }
-            return BookingDetails;
+            return bookingDetails;
         }
 
         public async Task<string> ExtendBooking(string bookingId, string resourceId, DateTime endTime)

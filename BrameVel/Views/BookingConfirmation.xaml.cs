@@ -46,7 +46,7 @@ namespace BrameVel.Views
             bookingviewModel.BookingReferenceNumber = newBookingViewModel.NewBooking.ReferenceNumber;
             // Home is wrapped in SingleClick rather than wired directly; only this constructor
             // attaches it, so a page built with the parameterless one has an inert Home button.
-            home.Clicked += new EventHandler((new SingleClick(Home_Clicked)).Click);
+            home.Clicked += new SingleClick(Home_Clicked).Click;
             this.BindingContext = bookingviewModel;
         }
 

@@ -146,8 +146,8 @@ namespace BrameVel.Views
             {
                 btnLogout.IsVisible = true;
                 var recognizer = new TapGestureRecognizer();
-                SingleClick onImgHomeSingleClick = new SingleClick(Logout_Clicked);
-                recognizer.Tapped += onImgHomeSingleClick.Click;
+                SingleClick onLogoutSingleClick = new SingleClick(Logout_Clicked);
+                recognizer.Tapped += onLogoutSingleClick.Click;
                 btnLogout.GestureRecognizers.Add(recognizer);
             }
 
@@ -233,8 +233,7 @@ namespace BrameVel.Views
             // ConfigureAwait(false) lets the rest of this method resume off the UI thread, so
             // every control and view-model change below has to be marshalled back through
             // BeginInvokeOnMainThread.
-            var r = await bookingViewModel.GetBookingDetails().ConfigureAwait(false);
-            var responce = r;
+            var responce = await bookingViewModel.GetBookingDetails().ConfigureAwait(false);
             Device.BeginInvokeOnMainThread(() =>
             {
                 // The current time is taken in UTC and compared directly with Booking.StartTime,
@@ -369,8 +368,8 @@ namespace BrameVel.Views
                                                 // without a caller action, and extend only for a
                                                 // host who arrived through the Extend action. That
                                                 // means the two never appear together.
-                                                btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None ? true : false;
-                                                extendLayout.IsVisible = (isHost && bookingViewModel.FromAction == CallerAction.Extend) ? true : false;
+                                                btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None;
+                                                extendLayout.IsVisible = isHost && bookingViewModel.FromAction == CallerAction.Extend;
                                             }
                                             else
                                             {
@@ -382,15 +381,15 @@ namespace BrameVel.Views
                                         else
                                         {
                                             inProgressButtonsLayout.IsVisible = true;
-                                            btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None ? true : false;
-                                            extendLayout.IsVisible = (isHost && bookingViewModel.FromAction == CallerAction.Extend) ? true : false;
+                                            btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None;
+                                            extendLayout.IsVisible = isHost && bookingViewModel.FromAction == CallerAction.Extend;
                                         }
                                     }
                                     else
                                     {
                                         inProgressButtonsLayout.IsVisible = true;
-                                        btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None ? true : false;
-                                        extendLayout.IsVisible = (isHost && bookingViewModel.FromAction == CallerAction.Extend) ? true : false;
+                                        btnCheckout.IsVisible = bookingViewModel.FromAction == CallerAction.None;
+                                        extendLayout.IsVisible = isHost && bookingViewModel.FromAction == CallerAction.Extend;
                                     }
                                 }
                                 break;

@@ -21,12 +21,12 @@ namespace BrameVel.Views
             InitializeComponent();
             // SingleClick wraps the handler so rapid repeated taps do not each trigger a reset to
             // home.
-            home.Clicked += new EventHandler(new SingleClick(Home_Clicked).Click);
+            home.Clicked += new SingleClick(Home_Clicked).Click;
 
-            var device = DeviceInfo.Model;
+            var deviceModel = DeviceInfo.Model;
             // Exact, case-sensitive match on the model string; a null or blank model keeps the
             // XAML sizes.
-            if (!string.IsNullOrWhiteSpace(device) && device.Equals(Shared.Instance.NeatPadString))
+            if (!string.IsNullOrWhiteSpace(deviceModel) && deviceModel.Equals(Shared.Instance.NeatPadString))
             {
                 // Overrides the XAML defaults (frame 450, padding 50,10,40,0, thank-you font 30)
                 // with smaller values for that device.

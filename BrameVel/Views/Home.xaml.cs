@@ -194,7 +194,7 @@ namespace BrameVel.Views
                 {
                     // The stored preference overrides the view model. Only "true", in any case,
                     // makes smart booking visible.
-                    viewModel.IsSmartBookingVisible = Preferences.Get("Smartbooking", "").ToLower() == "true" ? true : false;
+                    viewModel.IsSmartBookingVisible = Preferences.Get("Smartbooking", "").ToLower() == "true";
                 }
                 else if(viewModel.IsSmartBookingVisible)
                 {
@@ -438,16 +438,14 @@ namespace BrameVel.Views
             {
                 await RefreshBookings();
 
-                System.TimeSpan calculateForSeconds = default(System.TimeSpan);
                 // Delays the first booking refresh to the next whole minute, so that later ticks
                 // line up with minute boundaries. At 10:15:45 the delay is 60 - 45 = 15 s. At
                 // second 0 the delay is a full 60 s.
-                int currentTime = 60 - DateTime.Now.Second;
-                calculateForSeconds = new System.TimeSpan(0, 0, currentTime);
+                System.TimeSpan delayToNextMinute = new System.TimeSpan(0, 0, 60 - DateTime.Now.Second);
 
                 //extended timer with concept of BeginInvokeOnMainThread
                 Xamarin.Forms.Device.StartTimer(
-                calculateForSeconds,
+                delayToNextMinute,
                () =>
                {
                    refreshFrequencyTimer = new ExtendedTimer(new System.TimeSpan(0, 0, Shared.Instance.RefreshFrequencySeconds),

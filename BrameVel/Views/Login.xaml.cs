@@ -70,7 +70,6 @@ namespace BrameVel.Views
 
         async void Submit_Clicked(object sender, System.EventArgs e)
         {
-            var loginModel = BindingContext as LoginViewModel;
             bool isLoginSuccess = !string.IsNullOrWhiteSpace(userName.Text) && !string.IsNullOrWhiteSpace(password.Text);
             if (isLoginSuccess)
             {
@@ -119,7 +118,7 @@ namespace BrameVel.Views
             }
             else
             {
-                loginModel.ErrorMessage = MessageConstants.Login_InValidUserNameAndPassword;
+                ViewModel.ErrorMessage = MessageConstants.Login_InValidUserNameAndPassword;
             }
         }
 

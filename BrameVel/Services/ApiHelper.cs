@@ -239,7 +239,7 @@ namespace BrameVel.Services
 		/// On success the response is handed to the caller, who owns and disposes it. Unlike the
 		/// other calls, a 401 is not retried here.
 		/// </summary>
-		public async Task<HttpResponseMessage> GetSteamAsync(string resourceUrl)
+		public async Task<HttpResponseMessage> GetStreamAsync(string resourceUrl)
 		{
 			try
 			{
@@ -258,7 +258,7 @@ namespace BrameVel.Services
 			}
 			catch (Exception ex)
 			{
-				HandleError(ex, "GetSteamAsync::" + Shared.Instance.ApiUrl + resourceUrl);
+				HandleError(ex, "GetStreamAsync::" + Shared.Instance.ApiUrl + resourceUrl);
 			}
 
 			return null;
@@ -290,14 +290,14 @@ namespace BrameVel.Services
 					if (response.IsSuccessStatusCode)
 					{
 						Token token = JsonConvert.DeserializeObject<Token>(await response.Content.ReadAsStringAsync());
-						using (HttpClient client2 = new HttpClient())
+						using (HttpClient compatibilityClient = new HttpClient())
 						{
-							client2.BaseAddress = new Uri(baseURL);
-							client2.Timeout = new System.TimeSpan(0, 0, 120);
-							client2.DefaultRequestHeaders.Accept.Clear();
-							client2.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(ApplicationJson));
-							client2.DefaultRequestHeaders.Add("Cache-Control", "no-cache");
-							client2.DefaultRequestHeaders.Add("Authorization", "bearer " + token.access_token);
+							compatibilityClient.BaseAddress = new Uri(baseURL);
+							compatibilityClient.Timeout = new System.TimeSpan(0, 0, 120);
+							compatibilityClient.DefaultRequestHeaders.Accept.Clear();
+							compatibilityClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(ApplicationJson));
+							compatibilityClient.DefaultRequestHeaders.Add("Cache-Control", "no-cache");
+							compatibilityClient.DefaultRequestHeaders.Add("Authorization", "bearer " + token.access_token);
 
 							try
 							{
@@ -307,17 +307,17 @@ namespace BrameVel.Services
 								// "Panel" on "Android" gives "Panel_Android".
 								var content = new StringContent(JsonConvert.SerializeObject(new { ConsumerType = AppName + "_" + Device.RuntimePlatform, Version = AppVersion }), Encoding.UTF8, ApplicationJson);
 
-								var response2 = await client2.PostAsync(baseURL + "/api/ConsumerCompatibility/CheckCompatibility", content).ConfigureAwait(false);
-								if (response2.IsSuccessStatusCode)
+								var compatibilityResponse = await compatibilityClient.PostAsync(baseURL + "/api/ConsumerCompatibility/CheckCompatibility", content).ConfigureAwait(false);
+								if (compatibilityResponse.IsSuccessStatusCode)
 								{
-									string output = await response2.Content.ReadAsStringAsync().ConfigureAwait(false);
+									string output = await compatibilityResponse.Content.ReadAsStringAsync().ConfigureAwait(false);
 									if (!string.IsNullOrWhiteSpace(output))
 									{
 										// An empty body keeps the default incompatible result.
 										versionCheck = JsonConvert.DeserializeObject<Models.Version>(output);
 									}
 								}
-								else if (response2.StatusCode == System.Net.HttpStatusCode.NotFound)
+								else if (compatibilityResponse.StatusCode == System.Net.HttpStatusCode.NotFound)
 								{
 									// A 404 is the only case that sets AllowApiConfiguration to
 									// true.
@@ -442,30 +442,30 @@ namespace BrameVel.Services
 							}
 						}
 					}
-					catch (TaskCanceledException ex1)
+					catch (TaskCanceledException ex)
 					{
 						// Timeouts are reported to Crashes and produce default(T) rather than an
 						// alert.
-						Crashes.TrackError(ex1);
+						Crashes.TrackError(ex);
 						return (responseObject);
 					}
-					catch (OperationCanceledException ex2)
+					catch (OperationCanceledException ex)
 					{
-						Crashes.TrackError(ex2);
+						Crashes.TrackError(ex);
 						return (responseObject);
 					}
 				}
-				catch (UriFormatException ex3)
+				catch (UriFormatException ex)
 				{
-					Crashes.TrackError(ex3);
+					Crashes.TrackError(ex);
 					// The alert runs on the main thread because this method may resume on a pool
 					// thread.
 					Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert(MessageConstants.Error_Heading, MessageConstants.Admin_ApiURLNotValid, MessageConstants.Alert_OK));
 					return (responseObject);
 				}
-				catch (Exception ex4)
+				catch (Exception ex)
 				{
-					Crashes.TrackError(ex4);
+					Crashes.TrackError(ex);
 					return (responseObject);
 				}
 			}
@@ -688,21 +688,21 @@ namespace BrameVel.Services
 							return JsonConvert.DeserializeObject<ServerStatus>(await response.Content.ReadAsStringAsync()).IsConnect;
 						}
 					}
-					catch (TaskCanceledException ex1)
+					catch (TaskCanceledException ex)
 					{
-						Crashes.TrackError(ex1);
+						Crashes.TrackError(ex);
 						return false;
 					}
-					catch (OperationCanceledException ex2)
+					catch (OperationCanceledException ex)
 					{
-						Crashes.TrackError(ex2);
+						Crashes.TrackError(ex);
 						return false;
 					}
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
 
-					Crashes.TrackError(ex3);
+					Crashes.TrackError(ex);
 					return false;
 				}
 

@@ -427,9 +427,9 @@ namespace BrameVel.ViewModels
                     }
                 }
 
-                var endPoint = $"/api/BreSettings";
-                var message1 = new BreRequestModel(Resource.PropertyId, new List<string>() { "rdbOfficeHourBookingAllowed", "dtpickStart", "dtpickEnd", "txtOfficeExtentedHours" });
-                List<BRESetting> breSettings = await _apiHelper.PostJsonAsync<object, List<BRESetting>>(endPoint, message1).ConfigureAwait(false);
+                var endPoint = "/api/BreSettings";
+                var breRequest = new BreRequestModel(Resource.PropertyId, new List<string>() { "rdbOfficeHourBookingAllowed", "dtpickStart", "dtpickEnd", "txtOfficeExtentedHours" });
+                List<BRESetting> breSettings = await _apiHelper.PostJsonAsync<object, List<BRESetting>>(endPoint, breRequest).ConfigureAwait(false);
                 // Office-hour limits are applied only when booking inside office hours is not
                 // allowed. If any of the four setting entries is missing, FirstOrDefault returns
                 // null and reading Value throws. That exception is caught below, where IsBusy is
@@ -441,9 +441,9 @@ namespace BrameVel.ViewModels
                     Resource.EndTime = TimeSpan.Parse(breSettings.FirstOrDefault(s => s.ControlId == "dtpickEnd").Value);
                     Resource.ExtendedHrs = Convert.ToInt32(breSettings.FirstOrDefault(s => s.ControlId == "txtOfficeExtentedHours").Value);
                 }
-                var endPoint1 = $"/api/PropertySetting";
-                var message2 = new ResourceIdRequestModel(Resource.PropertyId);
-                List<BRESetting> breSettingsProp = await _apiHelper.PostJsonAsync<object, List<BRESetting>>(endPoint1, message2).ConfigureAwait(false);
+                var propertySettingEndPoint = "/api/PropertySetting";
+                var propertySettingRequest = new ResourceIdRequestModel(Resource.PropertyId);
+                List<BRESetting> breSettingsProp = await _apiHelper.PostJsonAsync<object, List<BRESetting>>(propertySettingEndPoint, propertySettingRequest).ConfigureAwait(false);
                 // Each of these property settings must be present and numeric; otherwise the
                 // method stops here and the remaining settings are not applied.
                 Shared.Instance.RefreshFrequencySeconds = Convert.ToInt32(breSettingsProp.FirstOrDefault(s => s.ControlId == "txtRefreshFrequency").Value);
@@ -529,14 +529,13 @@ namespace BrameVel.ViewModels
                 {
                     timeZoneValue = await GetPropertyTimeZone();
                 }
-                var deviceTimeVsLocation = DateTime.UtcNow;
-                var AdjustedTime = DependencyService.Get<IDeviceInfoService>().GetLocalTime(deviceTimeVsLocation, timeZoneValue);
-                var startDate = AdjustedTime.DateTime.Date;
+                var propertyTime = DependencyService.Get<IDeviceInfoService>().GetLocalTime(DateTime.UtcNow, timeZoneValue);
+                var startDate = propertyTime.DateTime.Date;
                 // Shift the panel's local midnight back by the property's UTC offset so the
                 // request starts at the UTC instant of the local day's start. With an offset of
                 // +05:30, local 00:00 becomes 18:30 UTC on the previous calendar day. A negative
                 // offset moves it forward instead.
-                var utcOffset = AdjustedTime.Offset;
+                var utcOffset = propertyTime.Offset;
 
                 //Resolve Date time issue
                 startDate = startDate.Add(-utcOffset);
@@ -591,13 +590,13 @@ namespace BrameVel.ViewModels
                                 }
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                                 else
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                             }
 
@@ -631,13 +630,13 @@ namespace BrameVel.ViewModels
                                 }
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                                 else
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                             }
                         }
@@ -656,13 +655,13 @@ namespace BrameVel.ViewModels
                                 }
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                                 else
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllRed();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllRed();
                                 }
                             }
                         }
@@ -683,13 +682,13 @@ namespace BrameVel.ViewModels
                                 }
                                 else if (Shared.Instance.LEDIntegrationType == LEDIntegrationType.IAdea)
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllGreen();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllGreen();
                                 }
                                 else
                                 {
-                                    var pxl = DependencyService.Get<ILEDManager>();
-                                    pxl.AllGreen();
+                                    var ledManager = DependencyService.Get<ILEDManager>();
+                                    ledManager.AllGreen();
                                 }
                             }
                         }
@@ -1015,14 +1014,14 @@ namespace BrameVel.ViewModels
                 // booking. With a 10-minute timeout and a 09:00 start, it is released from 09:10
                 // onward, on the next refresh after that.
                 var noShowMeetings = bookings.Where(b => b.MeetingStatus == BookingStatus.Confirmed && (b.StartTime.AddMinutes(Shared.Instance.AutoReleaseTimeoutMinute) < timeNow && (!b.IsDependentBooking.HasValue || !b.IsDependentBooking.Value))).ToList();
-                foreach (var nMeeting in noShowMeetings)
+                foreach (var noShowMeeting in noShowMeetings)
                 {
-                    var message = new BookingRequestModel(nMeeting.BookingItemId, Shared.Instance.DefaultNoShowUserId, "YOUR_CLIENT_APPLICATION_ID");
+                    var message = new BookingRequestModel(noShowMeeting.BookingItemId, Shared.Instance.DefaultNoShowUserId, "YOUR_CLIENT_APPLICATION_ID");
                     await _apiHelper.PostJsonAsync<object>("/api/Booking/NoShow", message).ConfigureAwait(false);
                     // Released bookings are removed from the caller's list, so the status and list
                     // built afterwards no longer show them. Removal is safe inside the loop
                     // because it iterates the separate ToList copy.
-                    bookings.Remove(nMeeting);
+                    bookings.Remove(noShowMeeting);
                 }
             }
             catch (Exception)

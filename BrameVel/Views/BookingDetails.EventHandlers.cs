@@ -141,8 +141,8 @@ namespace BrameVel.Views
                 }
 
                 // The end time sent is the one already adjusted by the interval taps on this page.
-                var checkInResult = await bookingViewModel.ExtendBooking(bookingId, Models.Shared.Instance.ResourceId, bookingViewModel.Booking.EndTime);
-                if (string.IsNullOrEmpty(checkInResult))
+                var extendResult = await bookingViewModel.ExtendBooking(bookingId, Models.Shared.Instance.ResourceId, bookingViewModel.Booking.EndTime);
+                if (string.IsNullOrEmpty(extendResult))
                 {
                     await Navigation.PushAsync(new BookingDetailsConfirmation
                         (bookingViewModel, MessageConstants.Booking_Extend_Success), false);
@@ -150,7 +150,7 @@ namespace BrameVel.Views
                 }
                 else
                 {
-                    bookingViewModel.ErrorMessage = checkInResult;
+                    bookingViewModel.ErrorMessage = extendResult;
                 }
             }
             catch (Exception ex)
@@ -167,79 +167,79 @@ namespace BrameVel.Views
         /// </summary>
         private void AttendeesList_BindingContextChanged(object sender, EventArgs e)
         {
-            var sl = sender as StackLayout;
-            sl.Children.Clear();
+            var layout = sender as StackLayout;
+            layout.Children.Clear();
 
             // A context that is not a List of AttendeeItem, or an empty list, leaves the layout
             // blank.
-            var atts = sl.BindingContext as List<AttendeeItem>;
-            if (bookingViewModel.ShowDetails && atts != null && atts.Count > 0)
+            var attendees = layout.BindingContext as List<AttendeeItem>;
+            if (bookingViewModel.ShowDetails && attendees != null && attendees.Count > 0)
             {
-                var sd = new StackLayout();
+                var listLayout = new StackLayout();
                 // Only non-host attendees for the panel's own resource are listed, sorted by name.
-                foreach (var att in atts.Where(x => x.BookingRole != "Host" && x.ResourceId == Models.Shared.Instance.ResourceId).OrderBy(a => a.Name))
+                foreach (var attendee in attendees.Where(x => x.BookingRole != "Host" && x.ResourceId == Models.Shared.Instance.ResourceId).OrderBy(a => a.Name))
                 {
-                    var t = new StackLayout()
+                    var row = new StackLayout()
                     {
                         Orientation = StackOrientation.Horizontal
                     };
-                    sd.Children.Add(t);
-                    t.Children.Add(new Label
+                    listLayout.Children.Add(row);
+                    row.Children.Add(new Label
                     {
-                        Text = att.Name,
+                        Text = attendee.Name,
                         LineBreakMode = LineBreakMode.HeadTruncation
                     });
                 }
-                sl.Children.Add(sd);
+                layout.Children.Add(listLayout);
             }
         }
 
         private void Addons_BindingContextChanged(object sender, EventArgs e)
         {
             // Clears the layout first so that repeated binding changes do not stack copies.
-            var sl = sender as StackLayout;
-            sl.Children.Clear();
-            var addons = sl.BindingContext as List<Models.Booking.AddOn>;
+            var layout = sender as StackLayout;
+            layout.Children.Clear();
+            var addons = layout.BindingContext as List<Models.Booking.AddOn>;
             if (bookingViewModel.ShowDetails && addons != null && addons.Count > 0)
             {
                 // Add-ons are grouped under a heading per ResourceTypeName. Each row shows the
                 // name and an "x" quantity, for example "x2".
-                var l = (from g in addons
-                         group g by g.ResourceTypeName into s
-                         select new { keyVal = s.Key, addonList = s.ToList() });
-                var sd = new StackLayout();
-                foreach (var aa in l)
+                var addonGroups = (from g in addons
+                                   group g by g.ResourceTypeName into s
+                                   select new { resourceTypeName = s.Key, addonItems = s.ToList() });
+                var listLayout = new StackLayout();
+                foreach (var addonGroup in addonGroups)
                 {
-                    sd.Children.Add(new Label
+                    listLayout.Children.Add(new Label
                     {
-                        Text = aa.keyVal
+                        Text = addonGroup.resourceTypeName
                     });
-                    var sdv = new StackLayout()
+                    var groupLayout = new StackLayout()
                     {
                         HorizontalOptions = LayoutOptions.FillAndExpand,
                     };
-                    foreach (var ad in aa.addonList)
+                    foreach (var addon in addonGroup.addonItems)
                     {
-                        var sdVh = new StackLayout()
+                        var rowLayout = new StackLayout()
                         {
                             Orientation = StackOrientation.Horizontal,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                         };
-                        sdVh.Children.Add(new Label
+                        rowLayout.Children.Add(new Label
                         {
-                            Text = ad.ResourceName,
+                            Text = addon.ResourceName,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                         });
-                        sdVh.Children.Add(new Label
+                        rowLayout.Children.Add(new Label
                         {
-                            Text = $"x{ad.ResourceQuantity}",
+                            Text = $"x{addon.ResourceQuantity}",
                             HorizontalOptions = LayoutOptions.End,
                         });
-                        sdv.Children.Add(sdVh);
+                        groupLayout.Children.Add(rowLayout);
                     }
-                    sd.Children.Add(sdv);
+                    listLayout.Children.Add(groupLayout);
                 }
-                sl.Children.Add(sd);
+                layout.Children.Add(listLayout);
             }
         }
 

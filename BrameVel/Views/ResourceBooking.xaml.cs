@@ -271,26 +271,26 @@ namespace BrameVel.Views
         {
             
             ViewModel.ErrorMessage = string.Empty;
-            var isbookingsetpost = true;
+            var canStep = true;
             // This value is in minutes: the tapped frame's BindingContext times 15. A context of
             // -1 moves the time back 15 minutes, and 2 moves it forward 30 minutes.
-            var getSeconds = Convert.ToInt16(((Frame)sender).BindingContext) * 15;
+            var stepMinutes = Convert.ToInt16(((Frame)sender).BindingContext) * 15;
             // Restrict booking within today's slot
             var maxCurrentTime = DateTime.Today.Date.AddDays(1).AddMinutes(-15).ToUniversalTime();
-            if (ViewModel.StartDateTime.AddMinutes(getSeconds) < DateTime.Now.ToUniversalTime())
+            if (ViewModel.StartDateTime.AddMinutes(stepMinutes) < DateTime.Now.ToUniversalTime())
             {
                 ViewModel.ErrorMessage = resourceHelper.GetResourceString("Msg_BookingStartTimeNow");
-                isbookingsetpost = false;
+                canStep = false;
             }
-            else if (ViewModel.StartDateTime.AddMinutes(getSeconds) > maxCurrentTime)
+            else if (ViewModel.StartDateTime.AddMinutes(stepMinutes) > maxCurrentTime)
             {
-                ViewModel.ErrorMessage = MessageConstants.Extend_Limit; isbookingsetpost = false;
+                ViewModel.ErrorMessage = MessageConstants.Extend_Limit; canStep = false;
             }
-            else if (ViewModel.StartDateTime.AddMinutes(getSeconds) >= ViewModel.EndDateTime)
+            else if (ViewModel.StartDateTime.AddMinutes(stepMinutes) >= ViewModel.EndDateTime)
             {
                 ViewModel.ErrorMessage = MessageConstants.Booking_StartTime;
             }
-            if (isbookingsetpost)
+            if (canStep)
             {
                 // An off-grid start is first snapped with RoundDown so that the steps below land
                 // on quarter-hour marks.
@@ -303,44 +303,44 @@ namespace BrameVel.Views
                 // skips over booked slots without walking into the past or past the daily limit.
                 do
                 {
-                    ViewModel.StartDateTime = ViewModel.StartDateTime.AddMinutes(getSeconds);
+                    ViewModel.StartDateTime = ViewModel.StartDateTime.AddMinutes(stepMinutes);
                 } while (!ViewModel.CheckForAvailableSlot(ViewModel.StartDateTime) &&
-                         ViewModel.StartDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime() &&
-                         ViewModel.StartDateTime.AddMinutes(getSeconds) <= maxCurrentTime);
+                         ViewModel.StartDateTime.AddMinutes(stepMinutes) > DateTime.Now.ToUniversalTime() &&
+                         ViewModel.StartDateTime.AddMinutes(stepMinutes) <= maxCurrentTime);
             }
         }
 
         private void EndTime_Interval_Tapped(object sender, EventArgs e)
         {
             ViewModel.ErrorMessage = string.Empty;
-            var isbookingsetpost = true;
-            var getSeconds = Convert.ToInt16(((Frame)sender).BindingContext) * 15;
+            var canStep = true;
+            var stepMinutes = Convert.ToInt16(((Frame)sender).BindingContext) * 15;
             // Restrict booking within today's slot
             var maxCurrentTime = DateTime.Today.Date.AddDays(1).ToUniversalTime();
             // The end is rounded up on every tap, even when the step below is then rejected.
             ViewModel.EndDateTime = ViewModel.RoundUp(ViewModel.EndDateTime);
-            if (ViewModel.EndDateTime.AddMinutes(getSeconds) < DateTime.Now.ToUniversalTime())
+            if (ViewModel.EndDateTime.AddMinutes(stepMinutes) < DateTime.Now.ToUniversalTime())
             {
-                ViewModel.ErrorMessage = MessageConstants.Booking_EndTime_Now; isbookingsetpost = false;
+                ViewModel.ErrorMessage = MessageConstants.Booking_EndTime_Now; canStep = false;
             }
-            else if (ViewModel.EndDateTime.AddMinutes(getSeconds) > maxCurrentTime)
+            else if (ViewModel.EndDateTime.AddMinutes(stepMinutes) > maxCurrentTime)
             {
-                ViewModel.ErrorMessage = MessageConstants.Extend_Limit; isbookingsetpost = false;
+                ViewModel.ErrorMessage = MessageConstants.Extend_Limit; canStep = false;
             }
-            else if (ViewModel.EndDateTime.AddMinutes(getSeconds) <= ViewModel.StartDateTime)
+            else if (ViewModel.EndDateTime.AddMinutes(stepMinutes) <= ViewModel.StartDateTime)
             {
                 ViewModel.ErrorMessage = MessageConstants.Booking_Endtime;
             }
-            if (isbookingsetpost)
+            if (canStep)
             {
                 // The step repeats until CheckForAvailableSlotbyEndTime accepts the new end or the
                 // next step would fall before now or past the daily limit.
                 do
                 {
-                    ViewModel.EndDateTime = ViewModel.EndDateTime.AddMinutes(getSeconds);
+                    ViewModel.EndDateTime = ViewModel.EndDateTime.AddMinutes(stepMinutes);
                 } while (!ViewModel.CheckForAvailableSlotbyEndTime(ViewModel.EndDateTime) &&
-                         ViewModel.EndDateTime.AddMinutes(getSeconds) > DateTime.Now.ToUniversalTime() &&
-                         ViewModel.EndDateTime.AddMinutes(getSeconds) <= maxCurrentTime);
+                         ViewModel.EndDateTime.AddMinutes(stepMinutes) > DateTime.Now.ToUniversalTime() &&
+                         ViewModel.EndDateTime.AddMinutes(stepMinutes) <= maxCurrentTime);
             }
         }
 

@@ -72,22 +72,22 @@ namespace BrameVel.Views
         /// </summary>
         private void FeatureLayout_BindingContextChanged(object sender, EventArgs e)
         {
-            var lay = sender as StackLayout;
-            lay.Children.Clear();
+            var layout = sender as StackLayout;
+            layout.Children.Clear();
 
-            List<FeatureIcon> companyCatList = lay.BindingContext as List<FeatureIcon>;
+            List<FeatureIcon> featureIcons = layout.BindingContext as List<FeatureIcon>;
             var imgConv = new BrameVel.Utilities.ImageSourceConverter();
 
 
             // A null or empty list leaves the strip empty.
-            if (companyCatList != null && companyCatList.Count > 0)
+            if (featureIcons != null && featureIcons.Count > 0)
             {
-                foreach (var catList in companyCatList)
+                foreach (var featureIcon in featureIcons)
                 {
-                    var imgPath = Models.Shared.Instance.ApiUrl + "/api/Image/FeatureIcons/" + catList.ImageFileUrl;
+                    var imgPath = Models.Shared.Instance.ApiUrl + "/api/Image/FeatureIcons/" + featureIcon.ImageFileUrl;
                     var imgSource = (ImageSource)imgConv.Convert(imgPath, null, null, CultureInfo.CurrentCulture);
 
-                    lay.Children.Add(
+                    layout.Children.Add(
                              new Image
                              {
                                  VerticalOptions = LayoutOptions.Start,

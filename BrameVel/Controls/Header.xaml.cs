@@ -54,7 +54,7 @@ namespace BrameVel.Controls
                 else
                 {
                     barCode.IsVisible = false;
-                    boxView1.IsVisible = false;
+                    barCodeDivider.IsVisible = false;
                     barcodeStack.IsVisible = false;
 
                 }
@@ -62,7 +62,7 @@ namespace BrameVel.Controls
             else
             {
                 barCode.IsVisible = false;
-                boxView1.IsVisible = false;
+                barCodeDivider.IsVisible = false;
                 barcodeStack.IsVisible = false;
             }
 
@@ -90,14 +90,14 @@ namespace BrameVel.Controls
                     else
                     {
                         barCode.IsVisible = false;
-                        boxView1.IsVisible = false;
+                        barCodeDivider.IsVisible = false;
                         barcodeStack.IsVisible = false;
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    boxView1.IsVisible = false;
+                    barCodeDivider.IsVisible = false;
                     barcodeStack.IsVisible = false;
                 }
             });
@@ -121,20 +121,20 @@ namespace BrameVel.Controls
                     if (Application.Current.Properties["PanelDisplayQRcode"].ToString().ToLower().Equals("true"))
                     {
                         barCode.IsVisible = true;
-                        boxView1.IsVisible = true;
+                        barCodeDivider.IsVisible = true;
 
                         barCode.BarcodeValue = Application.Current.Properties["ScanCodeValue"].ToString();
                     }
                     else
                     {
                         barCode.IsVisible = false;
-                        boxView1.IsVisible = false;
+                        barCodeDivider.IsVisible = false;
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    boxView1.IsVisible = false;
+                    barCodeDivider.IsVisible = false;
                 }
             }
             else if (Shared.Instance.Resource != null && !string.IsNullOrWhiteSpace(Shared.Instance.Resource.ScanCode))
@@ -147,26 +147,26 @@ namespace BrameVel.Controls
                     if (Application.Current.Properties["PanelDisplayQRcode"].ToString().ToLower().Equals("true"))
                     {
                         barCode.IsVisible = true;
-                        boxView1.IsVisible = true;
+                        barCodeDivider.IsVisible = true;
                         barCode.BarcodeValue = Shared.Instance.Resource.ScanCode;
                     }
                     else
                     {
                         barCode.IsVisible = false;
-                        boxView1.IsVisible = false;
+                        barCodeDivider.IsVisible = false;
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    boxView1.IsVisible = false;
+                    barCodeDivider.IsVisible = false;
                 }
 
             }
             else
             {
                 barCode.IsVisible = false;
-                boxView1.IsVisible = false;
+                barCodeDivider.IsVisible = false;
             }
 
 

@@ -9,7 +9,7 @@ namespace BrameVel.Views
 {
     public partial class Home : ContentPage
     {
-        private async void lstBookings1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private async void lstCompactBookings_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Each pick builds a fresh timer of SessionTimeOutMinute minutes that calls
             // EnableAutoLogOff, so auto-logoff counts from the latest interaction.
@@ -17,14 +17,14 @@ namespace BrameVel.Views
             enableAutoLogoff = new ExtendedTimer(new TimeSpan(0, 0, Models.Shared.Instance.SessionTimeOutMinute, 0), viewModel.EnableAutoLogOff, false);
             enableAutoLogoff.Start();
 
-            if (lstBookings1.SelectedItem != null)
+            if (lstCompactBookings.SelectedItem != null)
             {
                 // The "as" cast gives null for any item that is not a Booking, and the next lines
                 // would then throw.
-                Booking Booking = lstBookings1.SelectedItem as Booking;
+                Booking Booking = lstCompactBookings.SelectedItem as Booking;
                 // Clearing the selection re-raises ItemSelected with a null item, which the null
                 // check above filters out. It also lets the same booking be picked again later.
-                lstBookings1.SelectedItem = null;
+                lstCompactBookings.SelectedItem = null;
 
                 // IsDependentBooking is nullable, so null is treated the same as false and the
                 // booking opens.

@@ -33,14 +33,14 @@ namespace BrameVel.Views
         {
             InitializeComponent();
             lstBookings.ItemTemplate = CreateMeetingItemTemplate();
-            lstBookings1.ItemTemplate = new DataTemplate(() => new CompactMeetingItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
+            lstCompactBookings.ItemTemplate = new DataTemplate(() => new CompactMeetingItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
 
             _device = DependencyService.Get<IDevice>();
 
 
             string deviceModel = DeviceInfo.Model;
             // Layout values for the device model matching NeatPadString. This model uses
-            // lstBookings1 instead of lstBookings.
+            // lstCompactBookings instead of lstBookings.
             if(!string.IsNullOrWhiteSpace(deviceModel) && deviceModel.Equals(Shared.Instance.NeatPadString))
             {
                 FirstSectionStack.Padding = new Thickness(20, 10, 20, 0);
@@ -62,8 +62,8 @@ namespace BrameVel.Views
                 resourceStack.Margin = new Thickness(0, 0, 0, 0);
                 currentBookingFrame.Padding = new Thickness(15, 8, 15, 8);
                 lblTitle.FontSize = 30;
-                barCode1.HeightRequest = 80;
-                barCode1.WidthRequest = 80;
+                meetingBarCode.HeightRequest = 80;
+                meetingBarCode.WidthRequest = 80;
                 startTimeValue.FontSize = 25;
                 hifineValue.FontSize = 25;
                 endTimeValue.FontSize = 25;
@@ -72,22 +72,22 @@ namespace BrameVel.Views
                 btnCurrentBooking.HeightRequest = 40;
 
                 ResourceFrame.Padding = new Thickness(15, 8, 15, 8);
-                Ilbltext.FontSize = 50;
+                lblStatusMessage.FontSize = 50;
                 txtRoomStatusMessage.FontSize = 30;
 
-                // These sizes replace the 80-unit barCode1 size set above, so 68 is the size that
+                // These sizes replace the 80-unit meetingBarCode size set above, so 68 is the size that
                 // applies.
                 barCode.HeightRequest = 68;
                 barCode.WidthRequest = 68;
-                barCode1.HeightRequest = 68;
-                barCode1.WidthRequest = 68;
+                meetingBarCode.HeightRequest = 68;
+                meetingBarCode.WidthRequest = 68;
                 SubStatusValue.FontSize = 30;
                 frameBoxview.IsVisible = false;
                 meetinsublayoutstack.Margin = new Thickness(50, 10, 0, 0);
                 lblupcomingmeetings.FontSize = 22;
                 txtMeetingMessage.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
                 lstBookings.IsVisible = false;
-                lstBookings1.IsVisible = true;
+                lstCompactBookings.IsVisible = true;
                 // This overrides the 40 height set earlier for btnSmartBook.
                 btnSmartBook.HeightRequest = 45;
                 btnSmartBook.WidthRequest = 180;
@@ -103,7 +103,7 @@ namespace BrameVel.Views
             else
             {
                 lstBookings.IsVisible = true;
-                lstBookings1.IsVisible = false;
+                lstCompactBookings.IsVisible = false;
             }
 
             var adminTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
@@ -157,9 +157,9 @@ namespace BrameVel.Views
                             else
                             {
                                 barCode.IsVisible = false;
-                                barCode1.IsVisible = false;
+                                meetingBarCode.IsVisible = false;
                                 QRCodePlacement.IsVisible = false;
-                                QRCodePlacement1.IsVisible = false;
+                                meetingQRCodePlacement.IsVisible = false;
                                 btnExtend.IsVisible = false;
                                 btnCurrentBooking.IsVisible = false;
                             }
@@ -171,9 +171,9 @@ namespace BrameVel.Views
                 {
                     // Without a known web app version, all QR elements and the buttons are hidden.
                     barCode.IsVisible = false;
-                    barCode1.IsVisible = false;
+                    meetingBarCode.IsVisible = false;
                     QRCodePlacement.IsVisible = false;
-                    QRCodePlacement1.IsVisible = false;
+                    meetingQRCodePlacement.IsVisible = false;
                     btnExtend.IsVisible = false;
                     btnCurrentBooking.IsVisible = false;
                 }
@@ -217,17 +217,17 @@ namespace BrameVel.Views
                     else
                     {
                         barCode.IsVisible = false;
-                        barCode1.IsVisible = false;
+                        meetingBarCode.IsVisible = false;
                         QRCodePlacement.IsVisible = false;
-                        QRCodePlacement1.IsVisible = false;
+                        meetingQRCodePlacement.IsVisible = false;
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    barCode1.IsVisible = false;
+                    meetingBarCode.IsVisible = false;
                     QRCodePlacement.IsVisible = false;
-                    QRCodePlacement1.IsVisible = false;
+                    meetingQRCodePlacement.IsVisible = false;
                 }
 
                 if (Shared.Instance.Resource != null)
@@ -295,20 +295,20 @@ namespace BrameVel.Views
                     {
                         barCode.IsVisible = true;
                         barCode.BarcodeValue = Application.Current.Properties["ScanCodeValue"].ToString();
-                        barCode1.IsVisible = true;
-                        barCode1.BarcodeValue = Application.Current.Properties["ScanCodeValue"].ToString();
+                        meetingBarCode.IsVisible = true;
+                        meetingBarCode.BarcodeValue = Application.Current.Properties["ScanCodeValue"].ToString();
                     }
                     else
                     {
                         barCode.IsVisible = false;
-                        barCode1.IsVisible = false;
+                        meetingBarCode.IsVisible = false;
 
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    barCode1.IsVisible = false;
+                    meetingBarCode.IsVisible = false;
                 }
 
             }
@@ -322,26 +322,26 @@ namespace BrameVel.Views
                     {
                         barCode.IsVisible = true;
                         barCode.BarcodeValue = Shared.Instance.Resource.ScanCode;
-                        barCode1.IsVisible = true;
-                        barCode1.BarcodeValue = Shared.Instance.Resource.ScanCode;
+                        meetingBarCode.IsVisible = true;
+                        meetingBarCode.BarcodeValue = Shared.Instance.Resource.ScanCode;
                     }
                     else
                     {
                         barCode.IsVisible = false;
-                        barCode1.IsVisible = false;
+                        meetingBarCode.IsVisible = false;
                     }
                 }
                 else
                 {
                     barCode.IsVisible = false;
-                    barCode1.IsVisible = false;
+                    meetingBarCode.IsVisible = false;
                 }
 
             }
             else
             {
                 barCode.IsVisible = false;
-                barCode1.IsVisible = false;
+                meetingBarCode.IsVisible = false;
             }
 
             if (Application.Current.Properties.ContainsKey("PanelQRcodePlacement")
@@ -352,18 +352,18 @@ namespace BrameVel.Views
                 if (Application.Current.Properties["PanelQRcodePlacement"].Equals("Main Body"))
                 {
                     QRCodePlacement.IsVisible = true;
-                    QRCodePlacement1.IsVisible = true;
+                    meetingQRCodePlacement.IsVisible = true;
                 }
                 else
                 {
                     QRCodePlacement.IsVisible = false;
-                    QRCodePlacement1.IsVisible = false;
+                    meetingQRCodePlacement.IsVisible = false;
                 }
             }
             else
             {
                 QRCodePlacement.IsVisible = false;
-                QRCodePlacement1.IsVisible = false;
+                meetingQRCodePlacement.IsVisible = false;
             }
             //QR Code Launch 
             if (Application.Current.Properties.ContainsKey("PanelShowCheckInCheckOutExtendButtons")

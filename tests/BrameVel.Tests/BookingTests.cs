@@ -31,8 +31,8 @@ namespace BrameVel.Tests
             panel.Do("type password = Booker#2024");
             Assert.Contains("page ResourceBooking", panel.Do("tap Submit"));
             panel.Do("type txtTitle = Quick sync");
-            panel.Do("tap minusFrame1");
-            panel.Do("tap minusFrame4");
+            panel.Do("tap startPlusFrame");
+            panel.Do("tap endPlusFrame");
 
             Assert.Contains("bookingRef \"BK-1006\"", panel.Do("tap confirmBooking"));
             var made = panel.State.Bookings.Single(b => b.ReferenceNumber == "BK-1006");

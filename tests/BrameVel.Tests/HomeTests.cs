@@ -29,7 +29,7 @@ namespace BrameVel.Tests
             Assert.Contains("lblToday \"" + (DateTime.UtcNow + panel.Offset).ToString("dd MMM, yyyy") + "\"", home);
             Assert.Contains("image barCode", home);
             Assert.Contains("/api/Image/FeatureIcons/projector.svg", home);
-            Assert.Contains("Ilbltext \"ROOM AVAILABLE\"", home);
+            Assert.Contains("lblStatusMessage \"ROOM AVAILABLE\"", home);
             Assert.Contains("led - \"green\"", home);
 
             Booking(panel, "BK-1002").StartTime = DateTime.UtcNow.AddMinutes(-5);
@@ -39,7 +39,7 @@ namespace BrameVel.Tests
 
             Booking(panel, "BK-1002").MeetingStatus = MeetingStatus.Cancelled;
             home = panel.Do("wait 95");
-            Assert.Contains("Ilbltext \"ROOM AVAILABLE\"", home);
+            Assert.Contains("lblStatusMessage \"ROOM AVAILABLE\"", home);
             Assert.Contains("led - \"green\"", home);
         }
 
@@ -48,7 +48,7 @@ namespace BrameVel.Tests
         public void InactiveRoomShowsOutOfService()
         {
             using var panel = new Panel();
-            Assert.Contains("Ilbltext \"ROOM OUT OF SERVICE\"", panel.SetUpRoom("Training Room"));
+            Assert.Contains("lblStatusMessage \"ROOM OUT OF SERVICE\"", panel.SetUpRoom("Training Room"));
         }
 
         /// <summary>Job 6: a booking's setup and breakdown time show as busy with its title.</summary>
@@ -60,7 +60,7 @@ namespace BrameVel.Tests
             var presentation = Booking(panel, "BK-1003");
             presentation.StartTime = DateTime.UtcNow.AddMinutes(5);
             string home = panel.Do("refresh lstBookings");
-            Assert.Contains("Ilbltext \"Setup in Progress...\"", home);
+            Assert.Contains("lblStatusMessage \"Setup in Progress...\"", home);
             Assert.Contains("SubStatusValue \"Client presentation\"", home);
             Assert.Contains("led - \"red\"", home);
 
@@ -68,7 +68,7 @@ namespace BrameVel.Tests
             presentation.EndTime = DateTime.UtcNow.AddMinutes(-5);
             presentation.MeetingStatus = MeetingStatus.Finished;
             home = panel.Do("refresh lstBookings");
-            Assert.Contains("Ilbltext \"Breakdown in Progress...\"", home);
+            Assert.Contains("lblStatusMessage \"Breakdown in Progress...\"", home);
             Assert.Contains("SubStatusValue \"Client presentation\"", home);
         }
 
@@ -145,7 +145,7 @@ namespace BrameVel.Tests
             panel.StartServer();
             string home = panel.Do("wait 35");
             Assert.DoesNotContain("lblNetworkError", home);
-            Assert.Contains("Ilbltext \"ROOM AVAILABLE\"", home);
+            Assert.Contains("lblStatusMessage \"ROOM AVAILABLE\"", home);
         }
 
         /// <summary>Job 17: a server that keeps refusing the panel's token ends in the error alert; a failed call is

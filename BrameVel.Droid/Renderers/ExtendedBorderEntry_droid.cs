@@ -2,12 +2,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using BrameVel.Droid.Renderers;
-using APFE = BrameVel.CustomRenderers;
+using BrameVel.CustomRenderers;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Text;
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedBorderEntry), typeof(ExtendedBorderEntry_droid))]
+[assembly: ExportRenderer(typeof(ExtendedBorderEntry), typeof(ExtendedBorderEntry_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -23,7 +23,7 @@ namespace BrameVel.Droid.Renderers
 
             // The cast throws unless the element is an ExtendedBorderEntry, the only type this
             // renderer is registered for.
-            var element = (APFE.ExtendedBorderEntry)Element;
+            var element = (ExtendedBorderEntry)Element;
             var context = Android.App.Application.Context;
             // Selects all text on focus, so typing replaces the current value.
             Control.SetSelectAllOnFocus(true);
@@ -51,7 +51,7 @@ namespace BrameVel.Droid.Renderers
                 }
             }
 
-            var entry = e.NewElement as APFE.ExtendedBorderEntry;
+            var entry = e.NewElement as ExtendedBorderEntry;
             if (entry == null)
             {
                 return;

@@ -3,9 +3,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using BrameVel.Droid.Renderers;
-using APFE = BrameVel.CustomRenderers;
+using BrameVel.CustomRenderers;
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedButton), typeof(ExtendedButton_droid))]
+[assembly: ExportRenderer(typeof(ExtendedButton), typeof(ExtendedButton_droid))]
 
 namespace BrameVel.Droid.Renderers
 {

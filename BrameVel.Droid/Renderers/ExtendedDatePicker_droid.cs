@@ -3,11 +3,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using Android.Graphics;
-using APFD = BrameVel.CustomRenderers;
 using BrameVel.Droid.Renderers;
 using Android.OS;
 
-[assembly: ExportRenderer(typeof(APFD.ExtendedDatePicker), typeof(ExtendedDatePicker_droid))]
+[assembly: ExportRenderer(typeof(ExtendedDatePicker), typeof(ExtendedDatePicker_droid))]
 
 namespace BrameVel.Droid.Renderers
 {

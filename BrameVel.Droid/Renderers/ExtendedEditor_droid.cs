@@ -3,12 +3,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using BrameVel.Droid.Renderers;
-using APFE = BrameVel.CustomRenderers;
+using BrameVel.CustomRenderers;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Text;
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedEditor), typeof(ExtendedEditor_droid))]
+[assembly: ExportRenderer(typeof(ExtendedEditor), typeof(ExtendedEditor_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -30,7 +30,7 @@ namespace BrameVel.Droid.Renderers
                 Control.Typeface = Typeface.CreateFromAsset(context.Assets, "Fonts/HelveticaNeueLTStd-LtCn_0.otf");
                 Control.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 Control.SetTextColor(Android.Graphics.Color.White);
-                var entry = e.NewElement as APFE.ExtendedEditor;
+                var entry = e.NewElement as ExtendedEditor;
                 // MaxLength is read once, at attach; later changes to it are not applied here.
                 if (Control != null)
                 {

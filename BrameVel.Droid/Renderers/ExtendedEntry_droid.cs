@@ -8,9 +8,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using BrameVel.Droid.Renderers;
-using APFE = BrameVel.CustomRenderers;
+using BrameVel.CustomRenderers;
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedEntry), typeof(ExtendedEntry_droid))]
+[assembly: ExportRenderer(typeof(ExtendedEntry), typeof(ExtendedEntry_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -32,7 +32,7 @@ namespace BrameVel.Droid.Renderers
             }
             // Runs for every new element: the background is made transparent and the MaxLength
             // filter is set again.
-            var entry = e.NewElement as APFE.ExtendedEntry;
+            var entry = e.NewElement as ExtendedEntry;
             if (entry == null)
             {
                 return;

@@ -3,11 +3,11 @@ using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using Android.OS;
 using BrameVel.Droid.Renderers;
-using APFE = BrameVel.CustomRenderers;
+using BrameVel.CustomRenderers;
 using Android.Graphics.Drawables;
 
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedFrame), typeof(ExtendedFrame_droid))]
+[assembly: ExportRenderer(typeof(ExtendedFrame), typeof(ExtendedFrame_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -20,7 +20,7 @@ namespace BrameVel.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
         {
             base.OnElementChanged(e);
-            var element = (APFE.ExtendedFrame)Element;
+            var element = (ExtendedFrame)Element;
             // Rounded drawable only when curved corners are enabled; otherwise FrameRenderer's
             // default background stays.
             if (e.OldElement == null && element.IsCurvedCornersEnabled)

@@ -6,9 +6,8 @@ using BrameVel.CustomRenderers;
 using BrameVel.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using APFD = BrameVel.CustomRenderers;
 
-[assembly: ExportRenderer(typeof(APFD.ExtendedPicker), typeof(ExtendedPicker_droid))]
+[assembly: ExportRenderer(typeof(ExtendedPicker), typeof(ExtendedPicker_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -22,7 +21,7 @@ namespace BrameVel.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Picker> e)
         {
             base.OnElementChanged(e);
-            var extendedPicker = (APFD.ExtendedPicker)Element;
+            var extendedPicker = (ExtendedPicker)Element;
             var context = Android.App.Application.Context;
             if (e.OldElement == null)
             {

@@ -2,7 +2,6 @@ using BrameVel.CustomRenderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using System;
-using APFE = BrameVel.CustomRenderers;
 using BrameVel.Droid.Renderers;
 using Android.OS;
 using Android.App;
@@ -11,7 +10,7 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Graphics.Drawables;
 
-[assembly: ExportRenderer(typeof(APFE.ExtendedTimePicker), typeof(ExtendedTimePicker_droid))]
+[assembly: ExportRenderer(typeof(ExtendedTimePicker), typeof(ExtendedTimePicker_droid))]
 
 namespace BrameVel.Droid.Renderers
 {
@@ -28,7 +27,7 @@ namespace BrameVel.Droid.Renderers
             // The renderer context must be an Activity, because TimePickerDialog below needs one.
             Activity activity = (Activity)Context;
             var context = Android.App.Application.Context;
-            var view = (APFE.ExtendedTimePicker)Element;
+            var view = (ExtendedTimePicker)Element;
             if (view == null)
             {
                 return;

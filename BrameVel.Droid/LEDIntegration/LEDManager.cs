@@ -63,14 +63,14 @@ namespace BrameVel.Droid.LEDIntegration {
 
             string url = "http://" + myIP + ":8080/v2/oauth/token";
             using HttpClient httpClient = new HttpClient();
-            StringContent t = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(new {
+            StringContent content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(new {
                 username = "admin",
                 client_id = "",
                 grant_type = "password"
             }));
-            using HttpResponseMessage a1 = await httpClient.PostAsync(url, t).ConfigureAwait(false);
-            if (a1.IsSuccessStatusCode) {
-                string b = await a1.Content.ReadAsStringAsync();
+            using HttpResponseMessage tokenResponse = await httpClient.PostAsync(url, content).ConfigureAwait(false);
+            if (tokenResponse.IsSuccessStatusCode) {
+                await tokenResponse.Content.ReadAsStringAsync();
             }
 
             return myIP;
@@ -92,15 +92,15 @@ namespace BrameVel.Droid.LEDIntegration {
             using HttpClient httpClient = new HttpClient();
             // The token request uses the password grant with a fixed username and empty client_id,
             // posted as UTF-8 JSON.
-            using HttpResponseMessage a1 = await httpClient.PostAsync(url, content).ConfigureAwait(false);
+            using HttpResponseMessage tokenResponse = await httpClient.PostAsync(url, content).ConfigureAwait(false);
             string responseContent = "";
             string token = "";
-            if (a1.IsSuccessStatusCode) {
-                responseContent = await a1.Content.ReadAsStringAsync();
+            if (tokenResponse.IsSuccessStatusCode) {
+                responseContent = await tokenResponse.Content.ReadAsStringAsync();
 
-                ResponseModel obj = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseModel>(responseContent);
-                if (obj != null) {
-                    token = obj.access_token;
+                ResponseModel tokenReply = Newtonsoft.Json.JsonConvert.DeserializeObject<ResponseModel>(responseContent);
+                if (tokenReply != null) {
+                    token = tokenReply.access_token;
                 }
             }
 
@@ -115,10 +115,10 @@ namespace BrameVel.Droid.LEDIntegration {
                 });
 
                 // The access token travels in the query string, not in a header.
-                string endpoint_url = "http://" + myIP + ":8080/v2/hardware/light?access_token=" + token;
+                string lightUrl = "http://" + myIP + ":8080/v2/hardware/light?access_token=" + token;
 
-                StringContent content1 = new StringContent(data, System.Text.Encoding.UTF8, "application/json");
-                using HttpResponseMessage a2 = await httpClient.PostAsync(endpoint_url, content1).ConfigureAwait(false);
+                StringContent lightContent = new StringContent(data, System.Text.Encoding.UTF8, "application/json");
+                using HttpResponseMessage lightResponse = await httpClient.PostAsync(lightUrl, lightContent).ConfigureAwait(false);
             }
         }
     }

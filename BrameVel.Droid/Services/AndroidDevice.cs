@@ -36,9 +36,9 @@ namespace BrameVel.Droid.Services
         {
             var context = Android.App.Application.Context;
             // Flags 0 ask only for basic package info; the version name comes from the manifest.
-            var packageInfoOld = context.PackageManager.GetPackageInfo(context.PackageName, 0);
-            var appVersionOld = packageInfoOld.VersionName;
-            return appVersionOld;
+            var packageInfo = context.PackageManager.GetPackageInfo(context.PackageName, 0);
+            var appVersion = packageInfo.VersionName;
+            return appVersion;
         }
         public string GetBuild()
         {
@@ -83,17 +83,16 @@ namespace BrameVel.Droid.Services
                     {
                         continue;
                     }
-                    StringBuilder res1 = new StringBuilder();
+                    StringBuilder macAddress = new StringBuilder();
                     foreach (byte b in macBytes)
                     {
-                        string hexString = string.Empty;
                         // Each byte becomes two uppercase hex digits plus a colon. For example,
                         // 0x0A, 0x1B gives "0A:1B:" before the last colon is removed.
-                        hexString = (b & 0xFF).ToString("X2") + ":";
+                        string hexString = (b & 0xFF).ToString("X2") + ":";
                         if (hexString.Length == 1) { hexString.Insert(0, "0"); }
-                        res1.Append(hexString);
+                        macAddress.Append(hexString);
                     }
-                    return res1.ToString().Remove(res1.Length - 1);
+                    return macAddress.ToString().Remove(macAddress.Length - 1);
                 }
             }
             // Returned in place of an address when no matching interface yields one.
@@ -105,7 +104,7 @@ namespace BrameVel.Droid.Services
             var activity = (MainActivity)Xamarin.Forms.Forms.Context;
             // API 23 is Android 6.0. Below it only IsInLockTaskMode exists; from 23 any state
             // other than None, pinned included, counts as locked.
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 return am.IsInLockTaskMode;
             }
@@ -122,7 +121,7 @@ namespace BrameVel.Droid.Services
         {
             var am = (ActivityManager)Android.App.Application.Context.GetSystemService(Context.ActivityService);
             var activity = (MainActivity)Xamarin.Forms.Forms.Context;
-            if ((int)Build.VERSION.SdkInt < 23)  //Android 6\6.0
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)  //Android 6\6.0
             {
                 if (!am.IsInLockTaskMode)
                 {
@@ -144,7 +143,7 @@ namespace BrameVel.Droid.Services
         {
             var am = (ActivityManager)Android.App.Application.Context.GetSystemService(Context.ActivityService);
             var activity = (MainActivity)Xamarin.Forms.Forms.Context;
-            if ((int)Build.VERSION.SdkInt < 23) //Android 6\6.0
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M) //Android 6\6.0
             {
                 if (am.IsInLockTaskMode)
                 {

@@ -27,12 +27,11 @@ namespace BrameVel.Droid.Services
                     exception.GetType(),
                     DateTime.Now,
                     exception.ToString());
-                StackTrace st = new StackTrace(exception);
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 string method = "UnHandled Exception";
-                string Message = string.Format("Room Panel-ANDROID=>Assembly:{0},Method:{1},", assembly, method);
+                string message = string.Format("Room Panel-ANDROID=>Assembly:{0},Method:{1},", assembly, method);
                 // The returned value is not checked; true only means the post did not throw.
-                var result = await CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiHelper>().PostExceptionAsync<bool>(Message, errorMessage, exception.StackTrace);
+                await CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiHelper>().PostExceptionAsync<bool>(message, errorMessage, exception.StackTrace);
                 return true;
             }
             catch(Exception e)
@@ -50,7 +49,7 @@ namespace BrameVel.Droid.Services
             try
             {
                 // The calling method's name, filled in by the compiler, tags the message.
-                var result = await CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiHelper>()
+                await CommonServiceLocator.ServiceLocator.Current.GetInstance<IApiHelper>()
                     .PostExceptionAsync<bool>(msg, "[" + caller + "] DEBUG", "DEBUG MESSAGE");
                 return true;
             }

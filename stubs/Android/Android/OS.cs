@@ -15,6 +15,7 @@ namespace Android.OS
     /// </summary>
     public enum BuildVersionCodes
     {
+        M = 23
     }
 
     public static class Build

@@ -812,7 +812,7 @@ namespace BrameVel.ViewModels
 
                         // True when exactly one of user name and password is filled in; both empty
                         // or null is allowed and means no default login is set.
-                        if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
+                        if (string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
                         {
                             await DisplayAlertMessage(MessageConstants.Alert_Heading, MessageConstants.Admin_Incomplete_Credential, MessageConstants.Alert_OK);
                             return;
@@ -918,7 +918,7 @@ namespace BrameVel.ViewModels
                 }
                 else
                 {
-                    if ((string.IsNullOrWhiteSpace(UserName) || string.IsNullOrWhiteSpace(Password)) && string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
+                    if (string.IsNullOrWhiteSpace(UserName) != string.IsNullOrWhiteSpace(Password))
                     {
                         await DisplayAlertMessage(MessageConstants.Alert_Heading, MessageConstants.Admin_Incomplete_Credential, MessageConstants.Alert_OK);
                         return;

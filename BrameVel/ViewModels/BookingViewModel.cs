@@ -116,7 +116,7 @@ namespace BrameVel.ViewModels
         public async Task<Booking> GetBookingDetails()
         {
             // Callers get null when the server returns no bookings or an exception is caught.
-            Booking bookingDetails = new Booking();
+            Booking bookingDetails;
             try
             {
                 IsBusy = true;

@@ -30,32 +30,28 @@ namespace BrameVel.Droid.Renderers
                 // Small named size, matching the Forms Picker default for the platform.
                 Control.TextSize = (float)Device.GetNamedSize(NamedSize.Small, typeof(Picker));
                 Control.SetTextColor(Android.Graphics.Color.Black);
-            }
-            // One Click handler for the control; it acts on the element shown when tapped.
-            if (e.OldElement != null)
-            {
-                return;
-            }
-            // On tap, shows a single-choice list with the current item checked.
-            Control.Click += (sender, evt) =>
-            {
-                var picker = Element;
-                if (picker != null)
+                // One Click handler for the control, added at first attach: on tap, it shows the
+                // element's single-choice list with the current item checked.
+                Control.Click += (sender, evt) =>
                 {
-                    var dialog = new Android.App.AlertDialog.Builder(Context)
-                                    .SetTitle(picker.Title)
-                                    .SetSingleChoiceItems(picker.Items.ToArray(), picker.SelectedIndex, (s, ev) =>
-                                    {
-                                        // Which is the tapped row in Items order; the selection
-                                        // applies at once, so Cancel and OK only close the dialog.
-                                        picker.SelectedIndex = ev.Which;
-                                    })
-                                    .SetNegativeButton(_resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { })
-                                    .SetPositiveButton(_resourceHelper.GetResourceString("Alert_OK"), (s, ev) => { })
-                                    .Create();
-                    dialog.Show();
-                }
-            };
+                    var picker = Element;
+                    if (picker != null)
+                    {
+                        var dialog = new Android.App.AlertDialog.Builder(Context)
+                                        .SetTitle(picker.Title)
+                                        .SetSingleChoiceItems(picker.Items.ToArray(), picker.SelectedIndex, (s, ev) =>
+                                        {
+                                            // Which is the tapped row in Items order; the selection
+                                            // applies at once, so Cancel and OK only close the dialog.
+                                            picker.SelectedIndex = ev.Which;
+                                        })
+                                        .SetNegativeButton(_resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { })
+                                        .SetPositiveButton(_resourceHelper.GetResourceString("Alert_OK"), (s, ev) => { })
+                                        .Create();
+                        dialog.Show();
+                    }
+                };
+            }
         }
     }
 }

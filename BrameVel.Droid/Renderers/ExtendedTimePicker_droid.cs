@@ -54,34 +54,31 @@ namespace BrameVel.Droid.Renderers
 
                     Control.SetBackground(gradientBackground);
                 }
-            }
-            // One Click handler for the control; it acts on the element shown when tapped.
-            if (e.OldElement != null)
-            {
-                return;
-            }
-            Control.Click += (sender, evt) =>
-            {
-                AlertDialog.Builder builder = new AlertDialog.Builder(Context);
-
-                var pick = Element.Time;
-                // Opens at the current Time in 24-hour mode (last argument true), whatever
-                // Is24HourFormat reports.
-                TimePickerDialog pickerDialog = new TimePickerDialog(activity, (s, args) =>
+                // One Click handler for the control, added at first attach; it acts on the element
+                // shown when tapped.
+                Control.Click += (sender, evt) =>
                 {
-                    // Seconds are reset to zero. Writing Time back updates the Forms element as
-                    // well as the text shown.
-                    var timeSelected = new TimeSpan(args.HourOfDay, args.Minute, 0);
-                    Element.Time = timeSelected;
-                    Control.Text = timeSelected.ToString(@"hh\:mm");
-                }, pick.Hours, pick.Minutes, true);
-                // -2 and -1 are the Android negative and positive dialog button ids; these give
-                // them localized labels. The positive button keeps the dialog as its listener, which
-                // sets the time.
-                pickerDialog.SetButton(-2, _resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { });
-                pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), pickerDialog);
-                pickerDialog.Show();
-            };
+                    AlertDialog.Builder builder = new AlertDialog.Builder(Context);
+
+                    var pick = Element.Time;
+                    // Opens at the current Time in 24-hour mode (last argument true), whatever
+                    // Is24HourFormat reports.
+                    TimePickerDialog pickerDialog = new TimePickerDialog(activity, (s, args) =>
+                    {
+                        // Seconds are reset to zero. Writing Time back updates the Forms element as
+                        // well as the text shown.
+                        var timeSelected = new TimeSpan(args.HourOfDay, args.Minute, 0);
+                        Element.Time = timeSelected;
+                        Control.Text = timeSelected.ToString(@"hh\:mm");
+                    }, pick.Hours, pick.Minutes, true);
+                    // -2 and -1 are the Android negative and positive dialog button ids; these give
+                    // them localized labels. The positive button keeps the dialog as its listener,
+                    // which sets the time.
+                    pickerDialog.SetButton(-2, _resourceHelper.GetResourceString("Alert_Cancel"), (s, ev) => { });
+                    pickerDialog.SetButton(-1, _resourceHelper.GetResourceString("Alert_OK"), pickerDialog);
+                    pickerDialog.Show();
+                };
+            }
         }
     }
 }

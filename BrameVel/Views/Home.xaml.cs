@@ -75,8 +75,8 @@ namespace BrameVel.Views
                 lblStatusMessage.FontSize = 50;
                 txtRoomStatusMessage.FontSize = 30;
 
-                // These sizes replace the 80-unit meetingBarCode size set above, so 68 is the size that
-                // applies.
+                // These sizes replace the 80-unit meetingBarCode size set above, so 68 is the size
+                // that applies.
                 barCode.HeightRequest = 68;
                 barCode.WidthRequest = 68;
                 meetingBarCode.HeightRequest = 68;
